@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Boomlagoon.JSON;
+
+// Level completed when every environment has been found
+public class EnvironmentDiscoveredLevelObjective : LevelObjective
+{
+	private List<SonarEmitter> environmentEmitters = null;
+
+	public EnvironmentDiscoveredLevelObjective(JSONValue source) : base(source)
+	{
+		environmentEmitters = new List<SonarEmitter> ();
+		// Emitters are collected only once, at construction, so emitters that appear later are not
+		// counted. If none qualify, Status reports Completed straight away.
+		SonarEmitter[] emitters = GameObject.FindObjectsOfType<SonarEmitter> ();
+		foreach (SonarEmitter emitter in emitters) {
+			if (emitter.respondsToEcho && emitter.hiddenAtStart)
+				environmentEmitters.Add (emitter);
+		}
+	}
+
+	public override EndLevelCases Status(GameManager gameManager)
+	{
+		foreach (SonarEmitter emitter in environmentEmitters) {
+			if (!emitter.Found)
+			    return EndLevelCases.Live;
+		}
+		return EndLevelCases.Completed;
+	}
+
+	public override string GetMessage(GameManager gameManager)
+	{
+		return "Explorer toute la zone";
+	}
+}

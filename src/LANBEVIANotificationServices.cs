@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Currently has no members.
+/// </summary>
+public class LANBEVIANotificationServices{
+}

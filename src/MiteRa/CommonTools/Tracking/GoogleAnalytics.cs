@@ -1,0 +1,55 @@
+using UnityEngine;
+using MiteRa.CommonTools;
+
+namespace MiteRa.CommonTools.Tracking
+{
+	/// <summary>
+	/// Static front end for analytics. The bridge is created on first use and is always the Android
+	/// one.
+	/// </summary>
+	public class GoogleAnalytics
+	{
+		private static IGoogleAnalyticsBridge _bridge = null;
+		private static IGoogleAnalyticsBridge Bridge {
+			get {
+				if (_bridge == null) {
+					// Creating the bridge loads the Java class, so the first call must run where
+					// that class is available.
+					_bridge = new GoogleAnalyticsAndroidBridge();
+				}
+				return _bridge;
+			}
+		}
+
+		public static void Init(string trackerId)
+		{
+			Bridge.Init(trackerId);
+		}
+
+		public static void SetView(string viewName, bool send = true)
+		{
+			Bridge.SetView(viewName, send);
+		}
+
+		public static void ResetView()
+		{
+			// A null view name with send false clears the current view without reporting a hit.
+			SetView(null, false);
+		}
+
+		public static void SendEvent(string category, string action, string label = null)
+		{
+			Bridge.SendEvent(category, action, label);
+		}
+
+		public static void SendEventWithNumericValue(string category, string action, string label, int value)
+		{
+			Bridge.SendEventWithNumericValue(category, action, label, value);
+		}
+
+		public static void SendEventWithBooleanValue(string category, string action, string label, bool value)
+		{
+			Bridge.SendEventWithBooleanValue(category, action, label, value);
+		}
+	}
+}

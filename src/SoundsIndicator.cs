@@ -1,0 +1,5 @@
+/// <summary>
+/// Options indicator for the sounds setting, with all behaviour inherited.
+/// </summary>
+public class SoundsIndicator : OptionsIndicator {
+}
