@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using MiteRa.CommonTools.Controllers;
-using MiteRa.CommonTools.Utils;
 
 public class CombinedControlBar : AbstractControlBar {
 	private SubmarineController submarine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MiteRa.CommonExtensions.MathHelpers;
 using Holoville.HOTween;
 using MiteRa.CommonTools.Controllers;
 using MiteRa.CommonTools.Controllers.Activators;

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using MiteRa.CommonExtensions.MathHelpers;
 
 /// <summary>
 /// Fog drawn as a 512x512 texture whose alpha is lowered inside revealed circles, so the parts

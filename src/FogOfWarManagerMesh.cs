@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using MiteRa.CommonExtensions.MathHelpers;
 
 /// <summary>
 /// Fog drawn as vertex colours on a grid, with one vertex every gridInterval world units. Revealing

@@ -635,7 +635,7 @@ public class GameManager : MonoBehaviour {
 	public void ReloadLevel() {
 		GoogleAnalytics.SendEvent("ui_action", "reload_level");
 		// The level is reloaded through the loading scene rather than directly.
-		LoadingManager.SceneToLoad = currentLevel.Id;
+		MiteRa.CommonTools.SceneTools.LoadingManager.SceneToLoad = currentLevel.Id;
 	}
 	public void LoadOnWinLevel() {
 		string levelName = "WorldSelect";
@@ -652,7 +652,7 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		LoadingManager.SceneToLoad = levelName;
+		MiteRa.CommonTools.SceneTools.LoadingManager.SceneToLoad = levelName;
 	}
 	
 	/// <summary>
@@ -671,7 +671,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		
-		if (objectiveStatus != EndLevelCases.NotCompleted
+		if (objectiveStatus != EndLevelCases.Live
 			|| submarineHealthJauge.HealthPoints == 0) {
 			
 			SubmarineController sc = FindObjectOfType<SubmarineController>();

@@ -28,7 +28,7 @@ public class LoadLevelButton : AbstractButton
 			if (additive) {
 				Application.LoadLevelAdditive(name);
 			} else {
-				LoadingManager.SceneToLoad = name;
+				MiteRa.CommonTools.SceneTools.LoadingManager.SceneToLoad = name;
 			}
 		}
 	}

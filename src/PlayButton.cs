@@ -1,7 +1,6 @@
 using UnityEngine;
 using MiteRa.CommonTools.Controllers;
 using MiteRa.CommonTools.Rating;
-using MiteRa.CommonTools.Save;
 
 public class PlayButton : LoadLevelButton
 {

@@ -22,6 +22,6 @@ public class Presplash : MonoBehaviour
     }
     void LoadSplash()
     {
-        LoadingManager.SceneToLoad="Splash";
+        MiteRa.CommonTools.SceneTools.LoadingManager.SceneToLoad="Splash";
     }
 }

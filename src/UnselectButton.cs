@@ -39,7 +39,7 @@ public class UnselectButton : AbstractButton {
 	}
 
 	void EnableVisualComponent(bool enable) {
-		if (mode == ButtonMode.Mode2D) {
+		if (mode == Mode.GUIElement) {
 			GetComponent<GUIElement>().enabled = enable;
 		}
 		else if (renderer != null) {

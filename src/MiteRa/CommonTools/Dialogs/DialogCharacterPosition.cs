@@ -10,6 +10,9 @@ namespace MiteRa.CommonTools.Dialogs
 	{
 		Left,
 		Right,
+		/// <summary>
+		/// Auto leaves the side choice to the dialog system.
+		/// </summary>
 		Auto
 	}
 

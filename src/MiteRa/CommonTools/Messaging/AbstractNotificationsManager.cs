@@ -38,14 +38,14 @@ namespace MiteRa.CommonTools.Messaging
 		protected virtual bool NeedsToResendToken(byte[] token) {
 			// A resend is needed when nothing is stored yet, or when the token or the effective
 			// language has changed since the last successful send.
-			return !PlayerPrefs.HasKey(PLAYER_PREFS_KEY) || token.ToHex() != PlayerPrefs.GetString(PLAYER_PREFS_KEY) || !PlayerPrefs.HasKey(PLAYER_PREFS_LANG_KEY) || Language != PlayerPrefs.GetString(PLAYER_PREFS_LANG_KEY);
+			return !PlayerPrefs.HasKey(PLAYER_PREFS_KEY) || StringTools.ToHex(token) != PlayerPrefs.GetString(PLAYER_PREFS_KEY) || !PlayerPrefs.HasKey(PLAYER_PREFS_LANG_KEY) || Language != PlayerPrefs.GetString(PLAYER_PREFS_LANG_KEY);
 		}
 
 		protected string EncryptionKey {
 			get {
                 // Auto follows the build type, and ForceDebug overrides it. Any other value
                 // selects the release key.
-                if ((Debug.isDebugBuild && buildStatusStrategy == BuildStatusStrategy.Auto) || buildStatusStrategy == BuildStatusStrategy.ForceDebug)
+                if ((Debug.isDebugBuild && buildStatusStrategy == BuildStatusStrategy.AutoDetect) || buildStatusStrategy == BuildStatusStrategy.ForceDebug)
                     return encryptionKey_Debug;
                 else
 					return encryptionKey;
@@ -54,7 +54,7 @@ namespace MiteRa.CommonTools.Messaging
 		
 		protected string DeviceRegistrationURL {
 			get {
-                if ((Debug.isDebugBuild && buildStatusStrategy == BuildStatusStrategy.Auto) || buildStatusStrategy == BuildStatusStrategy.ForceDebug)
+                if ((Debug.isDebugBuild && buildStatusStrategy == BuildStatusStrategy.AutoDetect) || buildStatusStrategy == BuildStatusStrategy.ForceDebug)
                     return deviceRegistrationURL_Debug;
                 else
 					return deviceRegistrationURL;
@@ -137,7 +137,7 @@ namespace MiteRa.CommonTools.Messaging
 			// Any reply other than a success flag leaves tokenSent false, so polling continues.
 			if (json != null && json.GetBoolean("success")) {
 				this.tokenSent = true;
-            	PlayerPrefs.SetString(PLAYER_PREFS_KEY, this.sendingToken.ToHex());
+            	PlayerPrefs.SetString(PLAYER_PREFS_KEY, StringTools.ToHex(this.sendingToken));
             	PlayerPrefs.SetString(PLAYER_PREFS_LANG_KEY, this.Language);
             	PlayerPrefs.Save();
 				Kill();
