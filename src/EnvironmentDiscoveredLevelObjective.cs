@@ -9,18 +9,18 @@ public class EnvironmentDiscoveredLevelObjective : LevelObjective
 
 	public EnvironmentDiscoveredLevelObjective(JSONValue source) : base(source)
 	{
+	}
+
+	public override EndLevelCases Status(GameManager gameManager)
+	{
 		environmentEmitters = new List<SonarEmitter> ();
-		// Emitters are collected only once, at construction, so emitters that appear later are not
-		// counted. If none qualify, Status reports Completed straight away.
+		// Emitters are collected from the loaded level each time it is judged. If none qualify,
+		// Status reports Completed.
 		SonarEmitter[] emitters = GameObject.FindObjectsOfType<SonarEmitter> ();
 		foreach (SonarEmitter emitter in emitters) {
 			if (emitter.respondsToEcho && emitter.hiddenAtStart)
 				environmentEmitters.Add (emitter);
 		}
-	}
-
-	public override EndLevelCases Status(GameManager gameManager)
-	{
 		foreach (SonarEmitter emitter in environmentEmitters) {
 			if (!emitter.Found)
 			    return EndLevelCases.Live;

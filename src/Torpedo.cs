@@ -22,6 +22,7 @@ public class Torpedo : DamageGenerator, IObjectPoolable, IPoolableObjectComponen
 	public event EventHandler OnRequestDeallocate;
 
 	protected override void Awake() {
+		base.Awake();
 		bubbles = GetComponentInChildren<ParticleSystem>();
 		bubbleLocalPosition = bubbles.transform.localPosition;
 		// Bubbles are detached so their trail stays in the world instead of moving with the hull,

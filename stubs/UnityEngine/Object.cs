@@ -674,6 +674,13 @@ namespace UnityEngine {
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 		}
 
+		// A serializable class is made with its default constructor, or without one when it has none, as
+		// Unity's serialization does.
+		internal static object NewSerializable(Type type) {
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+		}
+
 		private static void CopyFields(object source, object target, Dictionary<object, object> map) {
 			foreach (FieldInfo f in Fields(source.GetType())) {
 				f.SetValue(target, CopyValue(f.GetValue(source), map, f.DeclaringType.Assembly == typeof(Object).Assembly));
@@ -708,7 +715,7 @@ namespace UnityEngine {
 				return copy;
 			}
 			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType) {
-				object copy = Activator.CreateInstance(type, true);
+				object copy = NewSerializable(type);
 				CopyFields(value, copy, map);
 				return copy;
 			}

@@ -16,6 +16,8 @@ namespace UnityEngine {
 		private static readonly Dictionary<string, Dictionary<string, object>> statics = new Dictionary<string, Dictionary<string, object>>();
 		private readonly string className;
 
+		internal static void Reset() { lock (statics) { statics.Clear(); } }
+
 		public AndroidJavaObject(string className, params object[] args) {
 			this.className = className;
 		}

@@ -857,6 +857,12 @@ namespace UnityEngine {
 		public bool playOnAwake { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 
+		// Playing starts again when the object is activated, as with Unity's play on awake.
+		internal void Reactivate() {
+			begun = false;
+			elapsed = 0f;
+		}
+
 		private void Advance() {
 			if (!begun && gameObject != null && gameObject.activeInHierarchy) {
 				begun = true;

@@ -109,12 +109,12 @@ namespace MiteRa.JSON
 		public JSONArray OptArray(int index)
 		{
 			// Returns null rather than throwing when the slot is missing or holds another type.
-			return (JSONArray)(ContainsIndex(index) && this[index].Type == JSONVariantType.Array ? this[index] : null);
+			return ContainsIndex(index) && this[index].Type == JSONVariantType.Array ? (JSONArray)this[index] : null;
 		}
 
 		public JSONObject OptObject(int index)
 		{
-			return (JSONObject)(ContainsIndex(index) && this[index].Type == JSONVariantType.Object ? this[index] : null);
+			return ContainsIndex(index) && this[index].Type == JSONVariantType.Object ? (JSONObject)this[index] : null;
 		}
 
 		public void Nullify(int index)

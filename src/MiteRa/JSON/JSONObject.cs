@@ -30,10 +30,6 @@ namespace MiteRa.JSON
 			return Stringify(false, 0);
 		}
 
-		/// <summary>
-		/// Keys are written inside quotes without escaping, so a key containing a quote or
-		/// backslash produces invalid JSON.
-		/// </summary>
 		public string Stringify(bool indent = false, int level = 0, char padCharacter = '\t')
 		{
 			var builder = new StringBuilder();
@@ -42,7 +38,7 @@ namespace MiteRa.JSON
 			foreach (KeyValuePair<string, JSONVariant> pair in map) {
 				if (first) first = false;
 				else builder.Append(",");
-				builder.Append(string.Format("\"{0}\":{1}", pair.Key, pair.Value.Stringify(indent, level+1, padCharacter)));
+				builder.Append(string.Format("{0}:{1}", JSONVariant.Quote(pair.Key), pair.Value.Stringify(indent, level+1, padCharacter)));
 			}
 			builder.Append("}");
 			return builder.ToString();
@@ -109,12 +105,12 @@ namespace MiteRa.JSON
 
 		public JSONArray OptArray(string key)
 		{
-			return (JSONArray)(ContainsKey(key) && this[key].Type == JSONVariantType.Array ? this[key] : null);
+			return ContainsKey(key) && this[key].Type == JSONVariantType.Array ? (JSONArray)this[key] : null;
 		}
 
 		public JSONObject OptObject(string key)
 		{
-			return (JSONObject)(ContainsKey(key) && this[key].Type == JSONVariantType.Object ? this[key] : null);
+			return ContainsKey(key) && this[key].Type == JSONVariantType.Object ? (JSONObject)this[key] : null;
 		}
 
 		public void Nullify(string key)

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Text;
 
 namespace MiteRa.JSON
 {
@@ -193,8 +194,7 @@ namespace MiteRa.JSON
                     return this.numberValue.ToString(CultureInfo.CreateSpecificCulture("en-US"));
 
                 case JSONVariantType.String:
-                    // The stored text is placed between double quotes exactly as it is.
-                    return string.Format("\"{0}\"", this.stringValue);
+                    return Quote(this.stringValue);
 
                 case JSONVariantType.Array:
                     return this.arrayValue.Stringify(indent, level, padCharacter);
@@ -207,6 +207,19 @@ namespace MiteRa.JSON
                 case JSONVariantType.Null:
                     return "null";
             }
+        }
+
+        /// <summary>
+        /// Places the text between double quotes, escaping quotes, backslashes and control characters.
+        /// </summary>
+        internal static string Quote(string value)
+        {
+            var builder = new StringBuilder("\"");
+            foreach (char c in value)
+            {
+                builder.Append(c == '"' || c == '\\' ? "\\" + c : c < ' ' ? string.Format("\\u{0:x4}", (int)c) : c.ToString());
+            }
+            return builder.Append('"').ToString();
         }
 
         #endregion

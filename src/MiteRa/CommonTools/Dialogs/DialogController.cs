@@ -419,10 +419,13 @@ namespace MiteRa.CommonTools.Dialogs
 			{
 				go = new GameObject();
 			}
+			// Awake needs the fields, so it is held back until the object is activated.
+			go.SetActive(false);
 			DialogController controller = go.AddComponent<DialogController>();
 			controller.dialogDatabase = Resources.Load<DialogDatabase>(dialogDatabase);
 			controller.characterDatabase = Resources.Load<CharacterDatabase>(characterDatabase);
 			controller.dialogKey = dialogKey;
+			go.SetActive(true);
 			return controller;
 		}
 	}

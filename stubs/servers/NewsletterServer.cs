@@ -1,0 +1,39 @@
+// Stand-in of the newsletter endpoint that MiteRa's MailChimp RegisterForm posts to (a MailChimp list's
+// members): it keeps the members in memory by address (the form's "email" field) with their other fields,
+// and answers an error as MailChimp does, a JSON body with a title ("Member Exists" for an address already
+// there) and a detail.
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+
+namespace Servers {
+	public class NewsletterServer : FormServer {
+		public readonly Dictionary<string, Dictionary<string, string>> Members = new Dictionary<string, Dictionary<string, string>>();
+
+		public NewsletterServer(int port) : base(port) {
+		}
+
+		protected override int Answer(Dictionary<string, string> form, JObject body) {
+			string email;
+			if (!form.TryGetValue("email", out email) || !Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) {
+				return Error(body, "Invalid Resource", "Please provide a valid email address.");
+			}
+			lock (Members) {
+				if (Members.ContainsKey(email.ToLowerInvariant())) {
+					return Error(body, "Member Exists", email + " is already a list member.");
+				}
+				Members[email.ToLowerInvariant()] = form;
+			}
+			body["email_address"] = email;
+			body["status"] = "subscribed";
+			return 200;
+		}
+
+		private static int Error(JObject body, string title, string detail) {
+			body["title"] = title;
+			body["status"] = 400;
+			body["detail"] = detail;
+			return 400;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+// Starts one of the stand-ins on 127.0.0.1 until it is stopped (Ctrl-C):
+//   Servers.exe newsletter PORT          (NewsletterServer)
+//   Servers.exe registration PORT KEY    (RegistrationServer; KEY is the 32-character shared key)
+using System;
+using System.Threading;
+
+namespace Servers {
+	public static class Program {
+		public static int Main(string[] args) {
+			if (args.Length < 2 || (args[0] != "newsletter" && (args[0] != "registration" || args.Length < 3))) {
+				Console.Error.WriteLine("usage: Servers.exe newsletter PORT | Servers.exe registration PORT KEY");
+				return 2;
+			}
+			int port = int.Parse(args[1]);
+			FormServer server = args[0] == "newsletter" ? (FormServer) new NewsletterServer(port) : new RegistrationServer(port, args[2]);
+			Console.WriteLine(args[0] + " stand-in listening on " + server.Url);
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+	}
+}

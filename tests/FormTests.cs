@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using MiteRa.CommonTools.Forms;
+using MiteRa.CommonTools.Localization;
+using MiteRa.CommonTools.MailChimp;
+using Servers;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+public class FormTests : GameTest {
+	private const BindingFlags Serialized = BindingFlags.Instance | BindingFlags.NonPublic;
+	private readonly List<string> answers = new List<string>();
+
+	// A newsletter form with one email field posting to the endpoint, set up as a scene sets it; its answers
+	// are recorded.
+	private RegisterForm Form(string endpoint, string email) {
+		GameObject go = Place("Newsletter", typeof(InputFieldFormElement), typeof(RegisterForm));
+		InputFieldFormElement field = go.GetComponent<InputFieldFormElement>();
+		RegisterForm form = go.GetComponent<RegisterForm>();
+		typeof(FormElement).GetField("fieldName", Serialized).SetValue(field, "email");
+		typeof(FormValidator).GetField("elements", Serialized).SetValue(form, new FormElement[] { field });
+		typeof(FormValidator).GetField("endpoint", Serialized).SetValue(form, endpoint);
+		form.formReset = new UnityEvent();
+		form.formValidated = new BoolEvent();
+		form.formSubmitted = new UnityEvent();
+		form.formSuccess = new UnityEvent();
+		form.formSuccess.AddListener(() => answers.Add("success"));
+		form.formError = new StringEvent();
+		form.formError.AddListener(error => answers.Add("error: " + error));
+		go.SetActive(true);
+		Frames(1);
+		field.GetComponent<InputField>().text = email;
+		return form;
+	}
+
+	// Submits, then steps frames until the answer has come back.
+	private void Submit(RegisterForm form) {
+		int count = answers.Count;
+		form.Submit();
+		for (int i = 0; i < 1000 && answers.Count == count; i++) {
+			Frames(1);
+			Thread.Sleep(5);
+		}
+	}
+
+	[Fact]
+	public void SubscribingTwiceReachesSuccessThenTheLocalisedMemberExists() {
+		using (NewsletterServer server = new NewsletterServer(0)) {
+			RegisterForm form = Form(server.Url, "diver@example.com");
+			Submit(form);
+			Assert.Equal(new[] { "success" }, answers);
+			Assert.Equal("en", server.Members["diver@example.com"]["language"]);
+
+			Submit(form);
+			Assert.NotNull(L10n.GetText("txt-newsletter-member_exists"));
+			Assert.Equal(new[] { "success", "error: " + L10n.GetText("txt-newsletter-member_exists") }, answers);
+		}
+	}
+
+	[Fact]
+	public void AFailedRequestReachesFormErrorWithTheRequestError() {
+		string endpoint;
+		using (NewsletterServer closed = new NewsletterServer(0)) {
+			endpoint = closed.Url;
+		}
+		Submit(Form(endpoint, "diver@example.com"));
+		Assert.Single(answers);
+		Assert.StartsWith("error: ", answers[0]);
+		Assert.True(answers[0].Length > "error: ".Length);
+	}
+}
