@@ -18,8 +18,6 @@ namespace UnityEngine {
 		public static Vector2 zero => new Vector2(0f, 0f);
 		public static Vector2 one => new Vector2(1f, 1f);
 		public static Vector2 up => new Vector2(0f, 1f);
-		public static Vector2 down => new Vector2(0f, -1f);
-		public static Vector2 left => new Vector2(-1f, 0f);
 		public static Vector2 right => new Vector2(1f, 0f);
 
 		public float sqrMagnitude => x * x + y * y;
@@ -42,57 +40,18 @@ namespace UnityEngine {
 			}
 		}
 
-		public void Set(float newX, float newY) {
-			x = newX;
-			y = newY;
-		}
-
-		public void Scale(Vector2 scale) {
-			x *= scale.x;
-			y *= scale.y;
-		}
-
-		public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static float SqrMagnitude(Vector2 a) => a.x * a.x + a.y * a.y;
-
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) {
-			t = Mathf.Clamp01(t);
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
 
 		public static float Angle(Vector2 from, Vector2 to) {
 			return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
-		public static Vector2 ClampMagnitude(Vector2 v, float maxLength) {
-			if (v.sqrMagnitude > maxLength * maxLength) {
-				return v.normalized * maxLength;
-			}
-			return v;
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) {
-			Vector2 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) {
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y));
-		public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
-
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => SqrMagnitude(a - b) < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
@@ -152,23 +111,10 @@ namespace UnityEngine {
 			return m > kEpsilon ? v / m : zero;
 		}
 
-		public void Set(float newX, float newY, float newZ) {
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
-
-		public void Scale(Vector3 scale) {
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
-		}
-
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static float Magnitude(Vector3 a) => a.magnitude;
 		public static float SqrMagnitude(Vector3 a) => a.x * a.x + a.y * a.y + a.z * a.z;
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
@@ -176,40 +122,12 @@ namespace UnityEngine {
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		public static float Angle(Vector3 from, Vector3 to) {
-			return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 v, float maxLength) {
-			if (v.sqrMagnitude > maxLength * maxLength) {
-				return v.normalized * maxLength;
-			}
-			return v;
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) {
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector3 Project(Vector3 v, Vector3 onNormal) {
-			float sq = Dot(onNormal, onNormal);
-			return sq < Mathf.Epsilon ? zero : onNormal * Dot(v, onNormal) / sq;
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => SqrMagnitude(a - b) < 9.99999944E-11f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -232,7 +150,6 @@ namespace UnityEngine {
 
 	[Serializable]
 	public struct Vector4 {
-		public const float kEpsilon = 1e-5f;
 		public float x;
 		public float y;
 		public float z;
@@ -244,50 +161,6 @@ namespace UnityEngine {
 			this.z = z;
 			this.w = w;
 		}
-
-		public Vector4(float x, float y, float z) : this(x, y, z, 0f) {
-		}
-
-		public Vector4(float x, float y) : this(x, y, 0f, 0f) {
-		}
-
-		public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
-		public static Vector4 one => new Vector4(1f, 1f, 1f, 1f);
-
-		public float sqrMagnitude => Dot(this, this);
-		public float magnitude => (float)Math.Sqrt(Dot(this, this));
-		public Vector4 normalized => Normalize(this);
-
-		public void Normalize() {
-			this = Normalize(this);
-		}
-
-		public static Vector4 Normalize(Vector4 v) {
-			float m = v.magnitude;
-			return m > kEpsilon ? v / m : zero;
-		}
-
-		public static float Dot(Vector4 a, Vector4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static Vector4 Scale(Vector4 a, Vector4 b) => new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w);
-		public static float Distance(Vector4 a, Vector4 b) => (a - b).magnitude;
-
-		public static Vector4 Lerp(Vector4 a, Vector4 b, float t) {
-			t = Mathf.Clamp01(t);
-			return a + (b - a) * t;
-		}
-
-		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-		public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-		public static Vector4 operator -(Vector4 a) => new Vector4(-a.x, -a.y, -a.z, -a.w);
-		public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		public static Vector4 operator *(float d, Vector4 a) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		public static Vector4 operator /(Vector4 a, float d) => new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
-		public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
-		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
-		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
-		public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
 
 		public override bool Equals(object other) {
 			if (!(other is Vector4)) {
@@ -309,7 +182,6 @@ namespace UnityEngine {
 	// then X, then Y (= AngleAxis(y, up) * AngleAxis(x, right) * AngleAxis(z, forward)).
 	[Serializable]
 	public struct Quaternion {
-		public const float kEpsilon = 1e-6f;
 		public float x;
 		public float y;
 		public float z;
@@ -323,13 +195,6 @@ namespace UnityEngine {
 		}
 
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-		public void Set(float newX, float newY, float newZ, float newW) {
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
 
 		public static Quaternion Euler(float x, float y, float z) {
 			double k = Math.PI / 360.0, hx = x * k, hy = y * k, hz = z * k;
@@ -393,13 +258,6 @@ namespace UnityEngine {
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis) {
-			Quaternion q = Normalize(this);
-			angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - (double)q.w * q.w));
-			axis = s > 1e-6f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
-		}
-
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection) {
 			Vector3 f = fromDirection.normalized, t = toDirection.normalized;
 			float d = Vector3.Dot(f, t);
@@ -417,8 +275,6 @@ namespace UnityEngine {
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude == 0f) {
@@ -431,14 +287,6 @@ namespace UnityEngine {
 			r.Normalize();
 			Vector3 u = Vector3.Cross(f, r);
 			return FromAxes(r, u, f);
-		}
-
-		public void SetLookRotation(Vector3 view) {
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up) {
-			this = LookRotation(view, up);
 		}
 
 		// Rotation matrix whose columns are the given orthonormal axes.
@@ -482,45 +330,6 @@ namespace UnityEngine {
 
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			return Mathf.Acos(Mathf.Min(Mathf.Abs(Dot(a, b)), 1f)) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
-			double d = Dot(a, b);
-			if (d < 0) {
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				d = -d;
-			}
-			double wa, wb;
-			if (d > 0.9995) {
-				wa = 1 - t;
-				wb = t;
-			} else {
-				double th = Math.Acos(d), sn = Math.Sin(th);
-				wa = Math.Sin((1 - t) * th) / sn;
-				wb = Math.Sin(t * th) / sn;
-			}
-			return Normalize(new Quaternion((float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y), (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)));
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float sb = Dot(a, b) < 0f ? -t : t;
-			float sa = 1f - t;
-			return Normalize(new Quaternion(sa * a.x + sb * b.x, sa * a.y + sb * b.y, sa * a.z + sb * b.z, sa * a.w + sb * b.w));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-			float angle = Angle(from, to);
-			if (angle == 0f) {
-				return to;
-			}
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -540,9 +349,6 @@ namespace UnityEngine {
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
 		public override bool Equals(object other) {
 			if (!(other is Quaternion)) {
 				return false;
@@ -558,16 +364,13 @@ namespace UnityEngine {
 		}
 	}
 
-	// Column vectors (M * v); fields mRC = row R, column C. Projections follow OpenGL as Unity's do:
-	// camera space looks down -Z and clip space z runs from -w (near) to +w (far).
+	// Column vectors (M * v); fields mRC = row R, column C.
 	[Serializable]
 	public struct Matrix4x4 {
 		public float m00, m10, m20, m30;
 		public float m01, m11, m21, m31;
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
-
-		public static Matrix4x4 zero => new Matrix4x4();
 
 		public static Matrix4x4 identity {
 			get {
@@ -628,42 +431,6 @@ namespace UnityEngine {
 		}
 
 		public Vector4 GetColumn(int i) => new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
-		public Vector4 GetRow(int i) => new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-
-		public void SetColumn(int i, Vector4 v) {
-			this[0, i] = v.x;
-			this[1, i] = v.y;
-			this[2, i] = v.z;
-			this[3, i] = v.w;
-		}
-
-		public void SetRow(int i, Vector4 v) {
-			this[i, 0] = v.x;
-			this[i, 1] = v.y;
-			this[i, 2] = v.z;
-			this[i, 3] = v.w;
-		}
-
-		public bool isIdentity => this == identity;
-
-		public Matrix4x4 transpose {
-			get {
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++) {
-					for (int j = 0; j < 4; j++) {
-						r[i, j] = this[j, i];
-					}
-				}
-				return r;
-			}
-		}
-
-		public float determinant {
-			get {
-				double[] inv;
-				return (float)Invert(out inv);
-			}
-		}
 
 		public Matrix4x4 inverse {
 			get {
@@ -706,14 +473,6 @@ namespace UnityEngine {
 			return m[0] * inv[0] + m[1] * inv[4] + m[2] * inv[8] + m[3] * inv[12];
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v) {
-			float px = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-			float py = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-			float pz = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-			float pw = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			return new Vector3(px / pw, py / pw, pz / pw);
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 v) {
 			return new Vector3(
 				m00 * v.x + m01 * v.y + m02 * v.z + m03,
@@ -726,15 +485,6 @@ namespace UnityEngine {
 				m00 * v.x + m01 * v.y + m02 * v.z,
 				m10 * v.x + m11 * v.y + m12 * v.z,
 				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
-		public static Matrix4x4 Scale(Vector3 v) {
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = v.x;
-			m.m11 = v.y;
-			m.m22 = v.z;
-			m.m33 = 1f;
-			return m;
 		}
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
@@ -759,33 +509,6 @@ namespace UnityEngine {
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) {
-			this = TRS(pos, q, s);
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) {
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			m.m33 = 1f;
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-			float f = (float)(1.0 / Math.Tan(fov * (Math.PI / 360.0)));
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = f / aspect;
-			m.m11 = f;
-			m.m22 = (zFar + zNear) / (zNear - zFar);
-			m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 			Matrix4x4 r = new Matrix4x4();
 			for (int i = 0; i < 4; i++) {
@@ -795,20 +518,6 @@ namespace UnityEngine {
 			}
 			return r;
 		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v) {
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) {
-			return a.GetColumn(0) == b.GetColumn(0) && a.GetColumn(1) == b.GetColumn(1) && a.GetColumn(2) == b.GetColumn(2) && a.GetColumn(3) == b.GetColumn(3);
-		}
-
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);
 
 		public override bool Equals(object other) {
 			if (!(other is Matrix4x4)) {
@@ -854,33 +563,19 @@ namespace UnityEngine {
 
 		public static Color red => new Color(1f, 0f, 0f, 1f);
 		public static Color green => new Color(0f, 1f, 0f, 1f);
-		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-		public static Color cyan => new Color(0f, 1f, 1f, 1f);
-		public static Color magenta => new Color(1f, 0f, 1f, 1f);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 
 		public static Color Lerp(Color a, Color b, float t) {
 			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
 		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		public static Color operator *(float f, Color a) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-		public static bool operator ==(Color a, Color b) => (Vector4)a == (Vector4)b;
-		public static bool operator !=(Color a, Color b) => !(a == b);
 		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
 		public override bool Equals(object other) {
 			if (!(other is Color)) {
@@ -911,18 +606,6 @@ namespace UnityEngine {
 			this.height = height;
 		}
 
-		public Rect(Rect source) : this(source.x, source.y, source.width, source.height) {
-		}
-
-		public static Rect MinMaxRect(float left, float top, float right, float bottom) => new Rect(left, top, right - left, bottom - top);
-
-		public void Set(float left, float top, float w, float h) {
-			x = left;
-			y = top;
-			width = w;
-			height = h;
-		}
-
 		public float xMin {
 			get { return x; }
 			set {
@@ -951,37 +634,7 @@ namespace UnityEngine {
 			set { height = value - y; }
 		}
 
-		public Vector2 position {
-			get { return new Vector2(x, y); }
-			set {
-				x = value.x;
-				y = value.y;
-			}
-		}
-
-		public Vector2 size {
-			get { return new Vector2(width, height); }
-			set {
-				width = value.x;
-				height = value.y;
-			}
-		}
-
-		public Vector2 center {
-			get { return new Vector2(x + width / 2f, y + height / 2f); }
-			set {
-				x = value.x - width / 2f;
-				y = value.y - height / 2f;
-			}
-		}
-
-		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		public bool Contains(Vector3 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-		public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-		public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-		public static bool operator !=(Rect a, Rect b) => !(a == b);
+		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
 		public override bool Equals(object other) {
 			if (!(other is Rect)) {
@@ -1037,27 +690,10 @@ namespace UnityEngine {
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		public void Expand(float amount) {
-			amount *= 0.5f;
-			extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount) {
-			extents += amount * 0.5f;
-		}
-
 		public bool Contains(Vector3 point) {
 			Vector3 lo = min, hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
-
-		public bool Intersects(Bounds bounds) {
-			Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
-
-		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 
 		public override bool Equals(object other) {
 			if (!(other is Bounds)) {
@@ -1081,17 +717,9 @@ namespace UnityEngine {
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin {
-			get { return m_Origin; }
-			set { m_Origin = value; }
-		}
+		public Vector3 origin => m_Origin;
+		public Vector3 direction => m_Direction;
 
-		public Vector3 direction {
-			get { return m_Direction; }
-			set { m_Direction = value.normalized; }
-		}
-
-		public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
 		public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
 	}
 
@@ -1105,9 +733,6 @@ namespace UnityEngine {
 	}
 
 	public struct Mathf {
-		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = 0.0174532924f;
 		public const float Rad2Deg = 57.29578f;
 		public static readonly float Epsilon = float.Epsilon;
@@ -1115,76 +740,15 @@ namespace UnityEngine {
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
-		public static float Asin(float f) => (float)Math.Asin(f);
 		public static float Acos(float f) => (float)Math.Acos(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Exp(float power) => (float)Math.Exp(power);
-		public static float Log(float f) => (float)Math.Log(f);
-		public static float Log(float f, float p) => (float)Math.Log(f, p);
-		public static float Log10(float f) => (float)Math.Log10(f);
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int value) => Math.Abs(value);
-		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
-
-		public static float Min(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] < m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
-		public static int Min(params int[] values) {
-			if (values.Length == 0) {
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] < m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
-		public static float Max(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] > m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
-		public static int Max(params int[] values) {
-			if (values.Length == 0) {
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] > m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
 
 		public static float Clamp(float value, float min, float max) {
 			if (value < min) {
@@ -1202,51 +766,11 @@ namespace UnityEngine {
 
 		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
-		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
-		public static float Round(float f) => (float)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-
-		public static float LerpAngle(float a, float b, float t) {
-			float d = Repeat(b - a, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return a + d * Clamp01(t);
-		}
-
-		public static float SmoothStep(float from, float to, float t) {
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta) {
-			if (Abs(target - current) <= maxDelta) {
-				return target;
-			}
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-
-		public static float PingPong(float t, float length) {
-			t = Repeat(t, length * 2f);
-			return length - Abs(t - length);
-		}
-
-		public static float DeltaAngle(float current, float target) {
-			float d = Repeat(target - current, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return d;
-		}
 
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
@@ -1266,21 +790,10 @@ namespace UnityEngine {
 			uint prev = next >> 1;
 			return unchecked((int)(v - prev < next - v ? prev : next));
 		}
-
-		public static bool IsPowerOfTwo(int value) => (value & (value - 1)) == 0;
 	}
 
 	public static class Random {
 		static System.Random generator = new System.Random();
-		static int currentSeed;
-
-		public static int seed {
-			get { return currentSeed; }
-			set {
-				currentSeed = value;
-				generator = new System.Random(value);
-			}
-		}
 
 		// Inclusive of both 0 and 1, as Unity's.
 		public static float value => (float)(generator.Next() / (double)(int.MaxValue - 1));
@@ -1297,21 +810,5 @@ namespace UnityEngine {
 			}
 			return min;
 		}
-
-		public static Vector2 insideUnitCircle {
-			get {
-				double a = generator.NextDouble() * 2.0 * Math.PI, r = Math.Sqrt(value);
-				return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
-			}
-		}
-
-		public static Vector3 onUnitSphere {
-			get {
-				double z = generator.NextDouble() * 2.0 - 1.0, a = generator.NextDouble() * 2.0 * Math.PI, r = Math.Sqrt(1.0 - z * z);
-				return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
 	}
 }

@@ -130,7 +130,10 @@ namespace UnityEngine {
 					}
 				}
 			}
-			return result.ToArray();
+			// As in Unity, the array is of the type asked for, so that `as T[]` gives it.
+			Object[] array = (Object[]) Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), result.Count);
+			result.CopyTo(array);
+			return array;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
