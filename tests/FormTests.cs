@@ -4,7 +4,6 @@ using System.Threading;
 using MiteRa.CommonTools.Forms;
 using MiteRa.CommonTools.Localization;
 using MiteRa.CommonTools.MailChimp;
-using Servers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -48,11 +47,11 @@ public class FormTests : GameTest {
 
 	[Fact]
 	public void SubscribingTwiceReachesSuccessThenTheLocalisedMemberExists() {
-		using (NewsletterServer server = new NewsletterServer(0)) {
+		using (StandIn server = new StandIn("newsletter 0")) {
 			RegisterForm form = Form(server.Url, "diver@example.com");
 			Submit(form);
 			Assert.Equal(new[] { "success" }, answers);
-			Assert.Equal("en", server.Members["diver@example.com"]["language"]);
+			Assert.Equal(new[] { "member {\"email\":\"diver@example.com\",\"language\":\"en\"}" }, server.Records);
 
 			Submit(form);
 			Assert.NotNull(L10n.GetText("txt-newsletter-member_exists"));
@@ -62,8 +61,9 @@ public class FormTests : GameTest {
 
 	[Fact]
 	public void AFailedRequestReachesFormErrorWithTheRequestError() {
+		// The port of a stand-in that has stopped: nothing listens there.
 		string endpoint;
-		using (NewsletterServer closed = new NewsletterServer(0)) {
+		using (StandIn closed = new StandIn("newsletter 0")) {
 			endpoint = closed.Url;
 		}
 		Submit(Form(endpoint, "diver@example.com"));

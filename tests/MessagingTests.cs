@@ -1,13 +1,13 @@
 using System;
 using System.Threading;
 using MiteRa.CommonTools.Messaging;
-using Servers;
 using UnityEngine;
 using Xunit;
 
 public class MessagingTests : GameTest {
 	private const string Key = "0123456789abcdefghijklmnopqrstuv";
 	private static readonly byte[] Token = { 0xde, 0xad, 0xbe, 0xef, 0x01 };
+	private static readonly string Registered = "device {\"token\":\"" + Convert.ToBase64String(Token) + "\",\"language\":\"en\"}";
 
 	// The device has a GCM token; a manager set up as a scene sets it polls for it and sends it.
 	private static GCMNotificationsManager Manager(string url, string key) {
@@ -31,11 +31,11 @@ public class MessagingTests : GameTest {
 
 	[Fact]
 	public void AGcmTokenIsRegisteredAndSavedUnderRegisteredForAPNS() {
-		using (RegistrationServer server = new RegistrationServer(0, Key)) {
+		using (StandIn server = new StandIn("registration 0 " + Key)) {
 			GCMNotificationsManager manager = Manager(server.Url, Key);
 			RunUntil(() => PlayerPrefs.HasKey("registeredForAPNS"), 1000);
 
-			Assert.Equal("en", server.Devices[Convert.ToBase64String(Token)]);
+			Assert.Equal(new[] { Registered }, server.Records);
 			Assert.Equal("DEADBEEF01", PlayerPrefs.GetString("registeredForAPNS"));
 			Frames(1);
 			Assert.True(manager == null);
@@ -44,15 +44,15 @@ public class MessagingTests : GameTest {
 
 	[Fact]
 	public void APayloadUnderAnotherKeyIsRefusedAndSentAgainOnALaterTick() {
-		using (RegistrationServer server = new RegistrationServer(0, Key)) {
+		using (StandIn server = new StandIn("registration 0 " + Key)) {
 			GCMNotificationsManager manager = Manager(server.Url, "vutsrqponmlkjihgfedcba9876543210");
 			RunUntil(() => false, 600);
-			Assert.Empty(server.Devices);
+			Assert.Empty(server.Records);
 			Assert.False(PlayerPrefs.HasKey("registeredForAPNS"));
 
 			manager.encryptionKey = Key;
 			RunUntil(() => PlayerPrefs.HasKey("registeredForAPNS"), 1000);
-			Assert.Equal("en", server.Devices[Convert.ToBase64String(Token)]);
+			Assert.Equal(new[] { Registered }, server.Records);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Shared part of the stand-ins of the two web services the MiteRa library posts to (NewsletterServer,
-// RegistrationServer): a local HTTP server on 127.0.0.1 that reads a url-encoded form and answers JSON.
-// Started by Program (Servers.exe newsletter PORT, Servers.exe registration PORT KEY) or in-process.
+// RegistrationServer): a local HTTP server on 127.0.0.1 that reads a url-encoded form and answers JSON,
+// one request at a time.
+// Started by Program (Servers.exe newsletter PORT, Servers.exe registration PORT KEY).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,14 +1,16 @@
 // Stand-in of the newsletter endpoint that MiteRa's MailChimp RegisterForm posts to (a MailChimp list's
 // members): it keeps the members in memory by address (the form's "email" field) with their other fields,
 // and answers an error as MailChimp does, a JSON body with a title ("Member Exists" for an address already
-// there) and a detail.
+// there) and a detail. It prints a line for each member it stores.
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Servers {
 	public class NewsletterServer : FormServer {
-		public readonly Dictionary<string, Dictionary<string, string>> Members = new Dictionary<string, Dictionary<string, string>>();
+		private readonly Dictionary<string, Dictionary<string, string>> members = new Dictionary<string, Dictionary<string, string>>();
 
 		public NewsletterServer(int port) : base(port) {
 		}
@@ -18,12 +20,11 @@ namespace Servers {
 			if (!form.TryGetValue("email", out email) || !Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) {
 				return Error(body, "Invalid Resource", "Please provide a valid email address.");
 			}
-			lock (Members) {
-				if (Members.ContainsKey(email.ToLowerInvariant())) {
-					return Error(body, "Member Exists", email + " is already a list member.");
-				}
-				Members[email.ToLowerInvariant()] = form;
+			if (members.ContainsKey(email.ToLowerInvariant())) {
+				return Error(body, "Member Exists", email + " is already a list member.");
 			}
+			members[email.ToLowerInvariant()] = form;
+			Console.WriteLine("member " + JObject.FromObject(form).ToString(Formatting.None));
 			body["email_address"] = email;
 			body["status"] = "subscribed";
 			return 200;

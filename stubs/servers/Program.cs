@@ -1,8 +1,8 @@
-// Starts one of the stand-ins on 127.0.0.1 until it is stopped (Ctrl-C):
+// Starts one of the stand-ins on 127.0.0.1 until standard input ends (Ctrl-D) or it is stopped (Ctrl-C):
 //   Servers.exe newsletter PORT          (NewsletterServer)
 //   Servers.exe registration PORT KEY    (RegistrationServer; KEY is the 32-character shared key)
+// Port 0 takes a free one. The first line printed ends with the URL; then comes a line for each record stored.
 using System;
-using System.Threading;
 
 namespace Servers {
 	public static class Program {
@@ -12,9 +12,10 @@ namespace Servers {
 				return 2;
 			}
 			int port = int.Parse(args[1]);
-			FormServer server = args[0] == "newsletter" ? (FormServer) new NewsletterServer(port) : new RegistrationServer(port, args[2]);
-			Console.WriteLine(args[0] + " stand-in listening on " + server.Url);
-			Thread.Sleep(Timeout.Infinite);
+			using (FormServer server = args[0] == "newsletter" ? (FormServer) new NewsletterServer(port) : new RegistrationServer(port, args[2])) {
+				Console.WriteLine(args[0] + " stand-in listening on " + server.Url);
+				Console.In.ReadToEnd();
+			}
 			return 0;
 		}
 	}

@@ -2,18 +2,19 @@
 // tokens to. The form has "encrypted", "iv" (base64) and "original_length": a JSON {"token", "language"}
 // encrypted with Rijndael (CBC, 256-bit key and block) under the ASCII bytes of the shared key. It decrypts
 // it, cuts it to original_length, keeps the language by token (base64) and answers {"success": true}, or
-// {"success": false} for a payload it cannot decrypt and read.
+// {"success": false} for a payload it cannot decrypt and read. It prints a line for each device it stores.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Servers {
 	public class RegistrationServer : FormServer {
 		private readonly byte[] key;
-		public readonly Dictionary<string, string> Devices = new Dictionary<string, string>();
+		private readonly Dictionary<string, string> devices = new Dictionary<string, string>();
 
 		public RegistrationServer(int port, string key) : base(port) {
 			this.key = Encoding.ASCII.GetBytes(key);
@@ -33,9 +34,8 @@ namespace Servers {
 				body["success"] = false;
 				return 400;
 			}
-			lock (Devices) {
-				Devices[token] = language;
-			}
+			devices[token] = language;
+			Console.WriteLine("device " + new JObject { { "token", token }, { "language", language } }.ToString(Formatting.None));
 			body["success"] = true;
 			return 200;
 		}

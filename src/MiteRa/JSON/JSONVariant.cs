@@ -215,7 +215,7 @@ namespace MiteRa.JSON
         internal static string Quote(string value)
         {
             var builder = new StringBuilder("\"");
-            foreach (char c in value)
+            foreach (char c in value ?? string.Empty)
             {
                 builder.Append(c == '"' || c == '\\' ? "\\" + c : c < ' ' ? string.Format("\\u{0:x4}", (int)c) : c.ToString());
             }
