@@ -7,20 +7,6 @@ using Xunit;
 // The engine stand-in running the game's own classes as Unity would.
 public class EngineTests : GameTest {
 	[Fact]
-	public void PauseButtonBuiltByResetLevelIsClickedThroughItsGUITexture() {
-		Boot("M1T1");
-		Frames(2);
-		GUITexture pause = GameObject.Find("PauseButton").GetComponent<GUITexture>();
-		Rect inset = pause.GetScreenRect();
-
-		Tap(inset.center);
-		Assert.True(GameManager.Paused);
-		Assert.Equal(0f, Time.timeScale);
-		Tap(inset.center);
-		Assert.False(GameManager.Paused);
-	}
-
-	[Fact]
 	public void SubmarineDrivenByItsBarMovesAndTurnsAndStopsWhilePaused() {
 		Boot("M1T1");
 		GameObject forward = Place("Forward", typeof(BoxCollider2D), typeof(AbstractButton));

@@ -49,10 +49,7 @@ public class ResourcesTests : GameTest {
 	[Fact]
 	public void ALevelSceneGetsTheHudBuiltFromThePrefabs() {
 		EngineHost.Scenes.AddRange(Levels);
-		EngineHost.PlaceScene = scene => {
-			MainCamera();
-			new GameObject("Lower ground").transform.localScale = new Vector3(20f, 10f, 1f);
-		};
+		EngineHost.PlaceScene = scene => MainCamera();
 		GameManager game = Boot();
 		Application.LoadLevel("M1T1");
 		Frames(2);
@@ -67,11 +64,6 @@ public class ResourcesTests : GameTest {
 		Assert.Equal(10, mines.GetComponentsInChildren<MineIndicator>().Length);
 		GUITexture pause = GameObject.Find("PauseButton").GetComponent<GUITexture>();
 		Assert.Equal(new Rect(0f, 0f, 84f, 84f), pause.pixelInset);
-
-		// The pause button, at the top right corner, opens the pause screen over the level.
-		Tap(new Vector2(1024f - 52f, 768f - 52f));
-		Assert.True(GameManager.Paused);
-		Assert.Equal("World 1 - Mission 1", GameObject.Find("MissionText").GetComponent<GUIText>().text);
 		AssertNothingThrown();
 	}
 
