@@ -41,15 +41,6 @@ namespace Holoville.HOTween {
 	}
 
 	public interface IHOTweenComponent {
-		bool isPaused { get; }
-		bool isComplete { get; }
-		float position { get; }
-		void Play();
-		void Pause();
-		void Kill();
-		void Restart();
-		void Complete();
-		void GoToAndPlay(float time);
 	}
 
 	public class TweenParms : ABSTweenComponentParms {

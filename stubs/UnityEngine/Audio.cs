@@ -30,7 +30,6 @@ namespace UnityEngine {
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float pitch { get; set; } = 1f;
-		public float volume { get; set; } = 1f;
 
 		// Moves the play time on; at the clip's end it loops or stops, back at 0.
 		private void Advance() {
@@ -78,21 +77,9 @@ namespace UnityEngine {
 			paused = false;
 		}
 
-		public void Play(ulong delay) {
-			Play();
-		}
-
-		public void Pause() {
-			Advance();
-			paused = playing;
-		}
-
 		public void Stop() {
 			playing = paused = false;
 			position = 0f;
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) {
 		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) {
@@ -100,7 +87,5 @@ namespace UnityEngine {
 	}
 
 	public sealed class AudioListener : Behaviour {
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

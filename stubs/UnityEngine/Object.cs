@@ -181,10 +181,6 @@ namespace UnityEngine {
 			get { return ownTransform; }
 		}
 
-		public GameObject gameObject {
-			get { return this; }
-		}
-
 		public bool activeSelf {
 			get { return active; }
 		}
@@ -204,7 +200,6 @@ namespace UnityEngine {
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 
 		public void SetActive(bool value) {
 			if (active == value) {
@@ -366,10 +361,6 @@ namespace UnityEngine {
 			return owner.GetComponentsInChildren<T>(false);
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
 		internal override void DestroyNow() {
 			if (this is Transform) {
 				owner.DestroyNow();
@@ -428,14 +419,6 @@ namespace UnityEngine {
 		public void CancelInvoke() {
 			EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
 		}
-
-		public void CancelInvoke(string methodName) {
-			EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
-		}
 	}
 
 	public class YieldInstruction {
@@ -450,9 +433,6 @@ namespace UnityEngine {
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction {
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction {
 	}
 
 	public sealed class Coroutine : YieldInstruction {
@@ -510,16 +490,6 @@ namespace UnityEngine {
 	}
 
 	public class ScriptableObject : Object {
-		public static T CreateInstance<T>() where T : ScriptableObject {
-			return (T) CreateInstance(typeof(T));
-		}
-
-		public static ScriptableObject CreateInstance(Type type) {
-			ScriptableObject so = (ScriptableObject) Activator.CreateInstance(type, true);
-			so.Enable();
-			return so;
-		}
-
 		internal void Enable() {
 			EngineHost.SendMessage(this, "Awake");
 			EngineHost.SendMessage(this, "OnEnable");
@@ -532,10 +502,6 @@ namespace UnityEngine {
 
 		public RequireComponent(Type requiredComponent) {
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) {
-			m_Type1 = requiredComponent2;
 		}
 	}
 
@@ -559,10 +525,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HeaderAttribute : Attribute {
-		public readonly string header;
-
 		public HeaderAttribute(string header) {
-			this.header = header;
 		}
 	}
 

@@ -217,45 +217,24 @@ namespace UnityEngine {
 
 	public struct ContactPoint2D {
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 	}
 
 	public class Collision2D {
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
-		public Vector2 relativeVelocity { get; internal set; }
 
 		public GameObject gameObject {
 			get { return collider.gameObject; }
-		}
-
-		public Transform transform {
-			get { return collider.transform; }
 		}
 	}
 
 	public struct RaycastHit2D {
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
-
-		public Transform transform {
-			get { return collider != null ? collider.transform : null; }
-		}
-
-		public static implicit operator bool(RaycastHit2D hit) {
-			return hit.collider != null;
-		}
 	}
 
 	public static class Physics2D {
 		public static Vector2 gravity = Vector2.zero;
-		public const int DefaultRaycastLayers = -5;
 		private static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
 
 		private class Contact {
@@ -382,16 +361,14 @@ namespace UnityEngine {
 				Deliver(c.a, "OnTrigger" + suffix, c.b);
 				Deliver(c.b, "OnTrigger" + suffix, c.a);
 			} else {
-				Deliver(c.a, "OnCollision" + suffix, MakeCollision(c.b, c.a, c.point, c.normal));
-				Deliver(c.b, "OnCollision" + suffix, MakeCollision(c.a, c.b, c.point, -c.normal));
+				Deliver(c.a, "OnCollision" + suffix, MakeCollision(c.b, c.point));
+				Deliver(c.b, "OnCollision" + suffix, MakeCollision(c.a, c.point));
 			}
 		}
 
-		private static Collision2D MakeCollision(Collider2D other, Collider2D self, Vector2 point, Vector2 normal) {
-			Rigidbody2D otherBody = other.attachedRigidbody, selfBody = self.attachedRigidbody;
-			Vector2 relative = (otherBody != null ? otherBody.velocity : Vector2.zero) - (selfBody != null ? selfBody.velocity : Vector2.zero);
-			ContactPoint2D contact = new ContactPoint2D { point = point, normal = -normal, collider = other, otherCollider = self };
-			return new Collision2D { collider = other, rigidbody = otherBody, contacts = new ContactPoint2D[] { contact }, relativeVelocity = relative };
+		private static Collision2D MakeCollision(Collider2D other, Vector2 point) {
+			ContactPoint2D contact = new ContactPoint2D { point = point };
+			return new Collision2D { collider = other, contacts = new ContactPoint2D[] { contact } };
 		}
 
 		// Trigger and collision messages reach every script of the collider's object (disabled ones too,
@@ -412,14 +389,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) {
-			return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-		}
-
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) {
-			return Raycast(origin, direction, distance, DefaultRaycastLayers);
-		}
-
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) {
 			RaycastHit2D best = new RaycastHit2D();
 			if (direction.sqrMagnitude == 0f) {
@@ -435,26 +404,10 @@ namespace UnityEngine {
 				float t = collider.RayEntry(origin, dir);
 				if (t >= 0f && t <= bestDistance) {
 					bestDistance = t;
-					Vector2 point = origin + dir * t;
-					Vector2 normal = point - collider.WorldCenter();
-					best = new RaycastHit2D {
-						collider = collider, point = point, distance = t,
-						fraction = float.IsInfinity(distance) ? 0f : t / distance,
-						normal = normal.sqrMagnitude > 0f ? normal.normalized : -dir
-					};
+					best = new RaycastHit2D { collider = collider, point = origin + dir * t };
 				}
 			}
 			return best;
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point) {
-			foreach (Component c in EngineHost.components.ToArray()) {
-				Collider2D collider = c as Collider2D;
-				if (collider != null && collider.OverlapPoint(point)) {
-					return collider;
-				}
-			}
-			return null;
 		}
 
 		internal static void Reset() {
@@ -515,14 +468,10 @@ namespace UnityEngine {
 			if (worldDistance > distance) {
 				return false;
 			}
-			hitInfo = new RaycastHit { point = point, distance = worldDistance, collider = this };
 			return true;
 		}
 	}
 
 	public struct RaycastHit {
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Collider collider { get; internal set; }
 	}
 }

@@ -33,10 +33,6 @@ namespace UnityEngine {
 			Called<object>(methodName, args);
 		}
 
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) {
-			return Called<ReturnType>(methodName, args);
-		}
-
 		public void CallStatic(string methodName, params object[] args) {
 			Called<object>(methodName, args);
 		}
@@ -72,14 +68,10 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
+	public enum FullScreenMovieScalingMode { AspectFill = 2 }
 
 	public static class Handheld {
-		public static bool PlayFullScreenMovie(string path) {
-			return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
-		}
-
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) {
 			EngineHost.Write("Handheld.PlayFullScreenMovie " + path);
 			return true;
@@ -142,12 +134,6 @@ namespace UnityEngine {
 		private byte[] body = new byte[0];
 		private Encoding encoding = Encoding.UTF8;
 		private readonly Dictionary<string, string> received = new Dictionary<string, string>();
-
-		public WWW(string url) : this(url, null, (Dictionary<string, string>) null) {
-		}
-
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>) null) {
-		}
 
 		public WWW(string url, WWWForm form) : this(url, form.data, Headers(form.headers)) {
 		}
@@ -240,24 +226,12 @@ namespace UnityEngine {
 			return Encoding.UTF8;
 		}
 
-		public string url {
-			get { return requestUrl; }
-		}
-
 		public bool isDone {
 			get { return done; }
 		}
 
-		public float progress {
-			get { return done ? 1f : 0f; }
-		}
-
 		public string error {
 			get { return done ? failure : null; }
-		}
-
-		public byte[] bytes {
-			get { return done ? body : new byte[0]; }
 		}
 
 		public string text {

@@ -7,17 +7,13 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7 }
-	public enum EventType {
-		MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8,
-		DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ValidateCommand = 13, ExecuteCommand = 14, DragExited = 15, ContextClick = 16,
-		repaint = 7, layout = 8
-	}
+	public enum TextAlignment { Left, Center }
+	public enum FontStyle { Normal }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
+	public enum EventType { Repaint = 7, repaint = 7 }
 
 	public sealed class Camera : Behaviour {
 		private float fixedAspect = -1f;
@@ -29,7 +25,6 @@ namespace UnityEngine {
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
@@ -69,10 +64,6 @@ namespace UnityEngine {
 			set { fixedAspect = value; }
 		}
 
-		public void ResetAspect() {
-			fixedAspect = -1f;
-		}
-
 		// Settings, transform and layer, as Unity's CopyFrom does.
 		public void CopyFrom(Camera other) {
 			fixedAspect = other.fixedAspect;
@@ -84,7 +75,6 @@ namespace UnityEngine {
 			depth = other.depth;
 			cullingMask = other.cullingMask;
 			clearFlags = other.clearFlags;
-			backgroundColor = other.backgroundColor;
 			targetTexture = other.targetTexture;
 			rect = other.rect;
 			transform.position = other.transform.position;
@@ -146,10 +136,6 @@ namespace UnityEngine {
 		public bool receiveShadows { get; set; } = true;
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
-
-		public Matrix4x4 localToWorldMatrix {
-			get { return transform.localToWorldMatrix; }
-		}
 
 		public Matrix4x4 worldToLocalMatrix {
 			get { return transform.worldToLocalMatrix; }
@@ -324,10 +310,6 @@ namespace UnityEngine {
 			set { tris = Copy(value); }
 		}
 
-		public int vertexCount {
-			get { return verts.Length; }
-		}
-
 		public void Clear(bool keepVertexLayout = true) {
 			verts = new Vector3[0];
 			norms = new Vector3[0];
@@ -381,15 +363,6 @@ namespace UnityEngine {
 			Dictionary<string, object> next = new Dictionary<string, object>(props);
 			next[kind + name] = value;
 			props = next;
-		}
-
-		public bool HasProperty(string propertyName) {
-			foreach (string kind in new[] { "f:", "c:", "t:", "o:", "s:" }) {
-				if (props.ContainsKey(kind + propertyName)) {
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public float GetFloat(string propertyName) {
@@ -504,15 +477,12 @@ namespace UnityEngine {
 	}
 
 	public sealed class Texture2D : Texture {
-		public TextureFormat format { get; private set; }
-
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {
 		}
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
 			w = Math.Max(0, width);
 			h = Math.Max(0, height);
-			this.format = format;
 		}
 
 		// Coordinates outside the texture repeat, as with Unity's default wrap mode.
@@ -543,9 +513,6 @@ namespace UnityEngine {
 		public void Apply() {
 		}
 
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) {
-		}
-
 		// Copies from RenderTexture.active's pixels; where there are none the area becomes clear.
 		public void ReadPixels(Rect source, int destX, int destY) {
 			RenderTexture from = RenderTexture.active;
@@ -567,13 +534,9 @@ namespace UnityEngine {
 	}
 
 	public sealed class RenderTexture : Texture {
-		private bool created;
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) {
-		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
 			w = width;
@@ -582,17 +545,7 @@ namespace UnityEngine {
 			this.format = format;
 		}
 
-		public bool Create() {
-			created = true;
-			return true;
-		}
-
-		public bool IsCreated() {
-			return created;
-		}
-
 		public void Release() {
-			created = false;
 			pixels = null;
 		}
 
@@ -602,7 +555,6 @@ namespace UnityEngine {
 	}
 
 	public sealed class Sprite : Object {
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
@@ -613,7 +565,6 @@ namespace UnityEngine {
 		// The pivot is given as a fraction of the rect (0.5, 0.5 = centre) and kept in pixels, as in Unity.
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) {
 			Sprite sprite = new Sprite();
-			sprite.texture = texture;
 			sprite.rect = rect;
 			sprite.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
 			sprite.pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
@@ -634,13 +585,6 @@ namespace UnityEngine {
 
 	public sealed class Font : Object {
 		private Material fontMaterial;
-
-		public Font() {
-		}
-
-		public Font(string name) {
-			this.name = name;
-		}
 
 		public Material material {
 			get {
@@ -710,14 +654,10 @@ namespace UnityEngine {
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public Color color { get; set; } = Color.white;
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
 		public Vector2 pixelOffset { get; set; }
-		public float lineSpacing { get; set; } = 1f;
-		public float tabSize { get; set; } = 4f;
-		public bool richText { get; set; } = true;
 
 		public Material material {
 			get {
@@ -746,7 +686,7 @@ namespace UnityEngine {
 	}
 
 	public static class GL {
-		public const int LINES = 1, TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7;
+		public const int LINES = 1, TRIANGLE_STRIP = 5;
 		private static readonly Stack<Matrix4x4> stack = new Stack<Matrix4x4>();
 		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
 
@@ -764,13 +704,6 @@ namespace UnityEngine {
 			modelview = modelview * mat;
 		}
 
-		public static void LoadIdentity() {
-			modelview = Matrix4x4.identity;
-		}
-
-		public static void LoadOrtho() {
-		}
-
 		public static void Begin(int mode) {
 		}
 
@@ -778,9 +711,6 @@ namespace UnityEngine {
 		}
 
 		public static void Vertex3(float x, float y, float z) {
-		}
-
-		public static void Vertex(Vector3 v) {
 		}
 
 		public static void Color(Color c) {
@@ -798,12 +728,6 @@ namespace UnityEngine {
 		}
 
 		public static void DrawWireCube(Vector3 center, Vector3 size) {
-		}
-
-		public static void DrawSphere(Vector3 center, float radius) {
-		}
-
-		public static void DrawWireSphere(Vector3 center, float radius) {
 		}
 
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling = true) {
@@ -836,9 +760,6 @@ namespace UnityEngine {
 		public static Event current { get; set; } = new Event(EventType.Repaint);
 		public EventType type { get; set; }
 
-		public Event() {
-		}
-
 		public Event(EventType type) {
 			this.type = type;
 		}
@@ -855,7 +776,6 @@ namespace UnityEngine {
 		public float emissionRate { get; set; } = 10f;
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
-		public Color startColor { get; set; } = Color.white;
 
 		// Playing starts again when the object is activated, as with Unity's play on awake.
 		internal void Reactivate() {
@@ -889,50 +809,11 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isPlaying {
-			get {
-				Advance();
-				return playing && !paused;
-			}
-		}
-
-		public bool isPaused {
-			get {
-				Advance();
-				return playing && paused;
-			}
-		}
-
 		public bool isStopped {
 			get {
 				Advance();
 				return !playing;
 			}
-		}
-
-		public int particleCount {
-			get { return 0; }
-		}
-
-		public void Play(bool withChildren = true) {
-			begun = true;
-			Advance();
-			if (!playing) {
-				elapsed = 0f;
-			}
-			playing = true;
-			paused = false;
-		}
-
-		public void Pause(bool withChildren = true) {
-			Advance();
-			paused = playing;
-		}
-
-		public void Stop(bool withChildren = true) {
-			begun = true;
-			playing = paused = false;
-			elapsed = 0f;
 		}
 
 		public void Clear(bool withChildren = true) {

@@ -46,10 +46,6 @@ namespace UnityEngine {
 			return Children().GetEnumerator();
 		}
 
-		public void SetParent(Transform newParent) {
-			SetParent(newParent, true);
-		}
-
 		public void SetParent(Transform newParent, bool worldPositionStays) {
 			Vector3 worldPosition = position;
 			Quaternion worldRotation = rotation;
@@ -148,21 +144,8 @@ namespace UnityEngine {
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles {
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale {
 			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
-		}
-
-		public Vector3 right {
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up {
-			get { return rotation * Vector3.up; }
 		}
 
 		public Vector3 forward {
@@ -179,10 +162,6 @@ namespace UnityEngine {
 
 		public Vector3 TransformDirection(Vector3 direction) {
 			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction) {
-			return Quaternion.Inverse(rotation) * direction;
 		}
 
 		public void Rotate(Vector3 eulerAngles) {
@@ -202,18 +181,10 @@ namespace UnityEngine {
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
 		}
 
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) {
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion delta = Quaternion.AngleAxis(angle, axis);
 			position = point + delta * (position - point);
 			rotation = delta * rotation;
-		}
-
-		public void LookAt(Transform target) {
-			LookAt(target.position, Vector3.up);
 		}
 
 		public void LookAt(Transform target, Vector3 worldUp) {
@@ -229,10 +200,6 @@ namespace UnityEngine {
 			if (direction.sqrMagnitude > 0f) {
 				rotation = Quaternion.LookRotation(direction, worldUp);
 			}
-		}
-
-		public void Translate(Vector3 translation) {
-			position += TransformDirection(translation);
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.UI {
 	}
 
 	public class InputField : Behaviour {
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+		public enum ContentType { Standard, EmailAddress }
 
 		private string value = "";
 		public ContentType contentType { get; set; }
@@ -40,18 +40,8 @@ namespace UnityEngine.Events {
 			(listeners ?? (listeners = new List<Delegate>())).Add(call);
 		}
 
-		internal void Remove(Delegate call) {
-			if (listeners != null) {
-				listeners.Remove(call);
-			}
-		}
-
 		internal Delegate[] Calls() {
 			return listeners == null ? new Delegate[0] : listeners.ToArray();
-		}
-
-		public void RemoveAllListeners() {
-			listeners = new List<Delegate>();
 		}
 	}
 
@@ -59,10 +49,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent : UnityEventBase {
 		public void AddListener(UnityAction call) {
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction call) {
-			Remove(call);
 		}
 
 		public void Invoke() {
@@ -78,10 +64,6 @@ namespace UnityEngine.Events {
 			Add(call);
 		}
 
-		public void RemoveListener(UnityAction<T0> call) {
-			Remove(call);
-		}
-
 		public void Invoke(T0 arg0) {
 			foreach (Delegate call in Calls()) {
 				((UnityAction<T0>) call)(arg0);
@@ -92,30 +74,17 @@ namespace UnityEngine.Events {
 
 namespace UnityEngine.EventSystems {
 	public class BaseEventData {
-		public bool used { get; private set; }
-
-		public void Use() {
-			used = true;
-		}
 	}
 
 	public class PointerEventData : BaseEventData {
-		public Vector2 position { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
 	}
 
 	public struct RaycastResult {
 		public GameObject gameObject;
-		public float distance;
-		public int index;
-		public Vector2 screenPosition;
 
 		public bool isValid {
 			get { return gameObject != null; }
-		}
-
-		public void Clear() {
-			this = new RaycastResult();
 		}
 	}
 }
