@@ -10,7 +10,8 @@ public class DialogTests : GameTest {
 		string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DialogResources");
 		Directory.CreateDirectory(Path.Combine(folder, "Dialogs"));
 		File.WriteAllText(Path.Combine(folder, "Dialogs", "test-dialogs.asset"), "{\"type\": \"MiteRa.CommonTools.Dialogs.DialogDatabase\", \"dialogs\": [{\"key\": \"intro\", \"defaultCharacter\": \"captain\", \"sentences\": ["
-			+ "{\"character\": \"\", \"textKey\": \"\", \"text\": \"Dive!\"}, {\"character\": \"pilot\", \"textKey\": \"\", \"text\": \"Aye, captain.\"}]}]}");
+			+ "{\"character\": \"\", \"textKey\": \"\", \"text\": \"Dive!\"}, {\"character\": \"pilot\", \"textKey\": \"\", \"text\": \"Aye, captain.\"}]}, "
+			+ "{\"key\": \"sonar2\", \"defaultCharacter\": \"pilot\", \"sentences\": [{\"character\": \"\", \"textKey\": \"\", \"text\": \"Ping.\"}]}]}");
 		File.WriteAllText(Path.Combine(folder, "Dialogs", "test-characters.asset"), "{\"type\": \"MiteRa.CommonTools.Dialogs.CharacterDatabase\", \"characters\": ["
 			+ "{\"name\": \"captain\", \"images\": [{\"format\": \"big\", \"path\": \"captain-big\"}]}, {\"name\": \"pilot\", \"images\": [{\"format\": \"big\", \"path\": \"pilot-big\"}]}]}");
 		File.WriteAllText(Path.Combine(folder, "Arial.ttf"), "");
@@ -38,5 +39,21 @@ public class DialogTests : GameTest {
 		Tap(next.center);
 		Frames(60);
 		Assert.True(dialog == null);
+	}
+
+	[Fact]
+	public void RandomDialogShowsANumberedDialogOfItsBaseKey() {
+		DialogResources();
+		MainCamera();
+		GameObject go = Place("Dialog", typeof(RandomDialogController));
+		RandomDialogController dialog = go.GetComponent<RandomDialogController>();
+		dialog.dialogDatabase = Resources.Load<DialogDatabase>("Dialogs/test-dialogs");
+		dialog.characterDatabase = Resources.Load<CharacterDatabase>("Dialogs/test-characters");
+		dialog.baseKey = "sonar";
+		dialog.startInclusiveIndex = 2;
+		dialog.endExclusiveIndex = 3;
+		go.SetActive(true);
+		Frames(60);
+		Assert.Equal("Ping.", dialog.GetComponentInChildren<TextMesh>().text);
 	}
 }
