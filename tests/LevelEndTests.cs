@@ -73,6 +73,25 @@ public class LevelEndTests : GameTest {
 		return screen;
 	}
 
+	private LevelEndSuccessManager screen;
+	private SonarEmitter rock;
+
+	// M2L1 (its main objective: the hidden rock) started from the first scene, with a success scene.
+	private GameManager PlayM2L1() {
+		EngineHost.PlaceScene = scene => {
+			Common(scene);
+			if (scene == "M2L1") {
+				rock = Emitter(true);
+			} else if (scene == "LevelEndSuccess") {
+				screen = SuccessScene();
+			}
+		};
+		GameManager game = Begin("Presplash");
+		Application.LoadLevel("M2L1");
+		Frames(90);
+		return game;
+	}
+
 	private static string Saved(string key, string level) {
 		JSONValue value = JSONObject.Parse(PlayerPrefs.GetString(key)).GetValue(level);
 		return value.Type == JSONValueType.Array ? string.Join(",", value.Array.Select(v => v.Number)) : value.Number.ToString();
@@ -113,19 +132,7 @@ public class LevelEndTests : GameTest {
 
 	[Fact]
 	public void Job13_SuccessScreenCountsTheScoreUpShowsTheObjectivesAndContinuesToOnWin() {
-		LevelEndSuccessManager screen = null;
-		SonarEmitter rock = null;
-		EngineHost.PlaceScene = scene => {
-			Common(scene);
-			if (scene == "M2L1") {
-				rock = Emitter(true);
-			} else if (scene == "LevelEndSuccess") {
-				screen = SuccessScene();
-			}
-		};
-		GameManager game = Begin("Presplash");
-		Application.LoadLevel("M2L1");
-		Frames(90);
+		GameManager game = PlayM2L1();
 		for (int i = 0; i < 3; i++) {
 			game.PushWave();
 		}
@@ -159,19 +166,7 @@ public class LevelEndTests : GameTest {
 
 	[Fact]
 	public void ATapOnTheCaptureSkipsTheCountAndRestartReplaysTheLevelAgainstItsBestScore() {
-		LevelEndSuccessManager screen = null;
-		SonarEmitter rock = null;
-		EngineHost.PlaceScene = scene => {
-			Common(scene);
-			if (scene == "M2L1") {
-				rock = Emitter(true);
-			} else if (scene == "LevelEndSuccess") {
-				screen = SuccessScene();
-			}
-		};
-		GameManager game = Begin("Presplash");
-		Application.LoadLevel("M2L1");
-		Frames(90);
+		GameManager game = PlayM2L1();
 		rock.Found = true;
 		Frames(2);
 		int best = game.LevelScore;
