@@ -232,14 +232,7 @@ public class GameFlowTests : GameTest {
 
 	[Fact]
 	public void Job04_WorldSelectZoomsIntoAWorldListsItsMissionsGoesBackAndStartsAMission() {
-		EngineHost.PlaceScene = scene => {
-			Common(scene);
-			if (scene == "WorldSelect") {
-				WorldSelectScene();
-			}
-		};
-		Begin("WorldSelect");
-		Frames(1);
+		StartWorldSelect("");
 		SelectWorldButton world1 = World(1), world2 = World(2);
 		GameObject options = GameObject.Find("btn_options"), back = GameObject.Find("Back");
 		Assert.Equal("The Shallows", Text(world1, "WorldName"));
