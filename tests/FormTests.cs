@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class FormTests : GameTest {
-	private const BindingFlags Serialized = BindingFlags.Instance | BindingFlags.NonPublic;
 	private readonly List<string> answers = new List<string>();
 
 	// A newsletter form with one email field posting to the endpoint, set up as a scene sets it; its answers
@@ -19,9 +18,9 @@ public class FormTests : GameTest {
 		GameObject go = Place("Newsletter", typeof(InputFieldFormElement), typeof(RegisterForm));
 		InputFieldFormElement field = go.GetComponent<InputFieldFormElement>();
 		RegisterForm form = go.GetComponent<RegisterForm>();
-		typeof(FormElement).GetField("fieldName", Serialized).SetValue(field, "email");
-		typeof(FormValidator).GetField("elements", Serialized).SetValue(form, new FormElement[] { field });
-		typeof(FormValidator).GetField("endpoint", Serialized).SetValue(form, endpoint);
+		Serialized(field, "fieldName", "email");
+		Serialized(form, "elements", new FormElement[] { field });
+		Serialized(form, "endpoint", endpoint);
 		form.formReset = new UnityEvent();
 		form.formValidated = new BoolEvent();
 		form.formSubmitted = new UnityEvent();

@@ -27,22 +27,6 @@ public class GameFlowTests : GameTest {
 		return new GameObject("GameManager").AddComponent<GameManager>();
 	}
 
-	internal static void FramesUntil(string scene) {
-		for (int i = 0; i < 600 && Application.loadedLevelName != scene; i++) {
-			Frames(1);
-		}
-		Assert.Equal(scene, Application.loadedLevelName);
-	}
-
-	internal static GameObject Child(GameObject parent, string name, params Type[] types) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (Type type in types) {
-			go.AddComponent(type);
-		}
-		return go;
-	}
-
 	internal static T Button<T>(string name, float x, float y, Action<T> set = null) where T : AbstractButton {
 		GameObject go = Place(name, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(T));
 		go.transform.position = new Vector3(x, y, 0f);
@@ -243,7 +227,7 @@ public class GameFlowTests : GameTest {
 		TapOn(world1);
 		Assert.False(options.activeSelf);
 		Frames(65);
-		// Issue 4: the sequence has run to its end, with the world's missions listed under Notes.
+		// The sequence has run to its end, with the world's missions listed under Notes.
 		Assert.True(world1.isSelected);
 		Assert.Equal(Vector3.zero, world2.transform.localScale);
 		Assert.Equal(new Vector3(5f, 5f, 1f), world1.transform.localScale);

@@ -57,6 +57,31 @@ public class GameplayTests : GameTest {
 		Assert.Equal(sub.transform.position.y, camera.transform.position.y, 2);
 	}
 
+	// Job 6's TwoButtonControlBar: holding its forward button drives and turns the submarine.
+	[Fact]
+	public void SubmarineDrivenByItsBarMovesAndTurns() {
+		Boot("M1T1");
+		GameObject forward = Place("Forward", typeof(BoxCollider2D), typeof(AbstractButton));
+		forward.transform.position = new Vector3(-300f, -300f, 0f);
+		forward.transform.localScale = new Vector3(50f, 50f, 1f);
+		forward.SetActive(true);
+		GameObject bar = Place("Bar", typeof(TwoButtonControlBar));
+		bar.GetComponent<TwoButtonControlBar>().forwardButton = forward.GetComponent<AbstractButton>();
+		bar.SetActive(true);
+		GameObject sub = Submarine(Vector3.zero);
+		SubmarineController controller = sub.GetComponent<SubmarineController>();
+		controller.movementSpeed = 10f;
+		controller.propulsionBar = controller.directionBar = bar.GetComponent<TwoButtonControlBar>();
+		sub.SetActive(true);
+		Frames(1);
+
+		Vector2 down = Camera.main.WorldToScreenPoint(forward.transform.position);
+		Input.SetTouches(new Touch { fingerId = 1, position = down, phase = TouchPhase.Began });
+		Frames(60);
+		Assert.True(sub.transform.position.x > 1f);
+		Assert.NotEqual(0f, sub.transform.eulerAngles.z);
+	}
+
 	// Job 7: the sonar button's wave, the hidden rock's echo, the receiver, the trace and the fog.
 	[Fact]
 	public void Job07_TheSonarButtonsWaveEchoesOffAHiddenRockWhichTheSubmarineRevealsWithItsFog() {
@@ -348,7 +373,7 @@ public class GameplayTests : GameTest {
 		Assert.Equal(track.transform.position, handle.transform.position);
 	}
 
-	// Issue 8: env_discovered judges the emitters of the loaded level (M2L1's main objective).
+	// env_discovered judges the emitters of the loaded level (M2L1's main objective).
 	[Fact]
 	public void EnvDiscoveredStaysLiveUntilTheSonarRevealsTheLevelsHiddenRockThenTheLevelIsWon() {
 		GameManager game = Boot("M2L1");
@@ -364,7 +389,7 @@ public class GameplayTests : GameTest {
 		Assert.Equal("LevelEndSuccess", Application.loadedLevelName);
 	}
 
-	// Issue 8 (and job 11's ActivatorTrigger and TorpedoLauncher): a torpedo where no mine woke a DamageGenerator first.
+	// Job 11's ActivatorTrigger and TorpedoLauncher: a torpedo where no mine woke a DamageGenerator first.
 	[Fact]
 	public void ATorpedoTrapFiredInALevelWithoutMinesDamagesTheSubmarineByItsDistanceToTheBlast() {
 		GameManager game = Boot("M1T1");
@@ -392,7 +417,7 @@ public class GameplayTests : GameTest {
 		Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Exception"));
 	}
 
-	// Issue 4 (and job 11's FollowPath and ActivatorRouter): the path tween runs while its trigger holds the submarine.
+	// Job 11's FollowPath and ActivatorRouter: the path tween runs while its trigger holds the submarine.
 	[Fact]
 	public void FollowPathGoesFromWaypointToWaypointWhileItsTriggerHoldsTheSubmarine() {
 		Boot("M1T1");
@@ -457,16 +482,6 @@ public class GameplayTests : GameTest {
 		Assert.Equal(off, body.velocity);
 		Frames(45);
 		Assert.True(body.velocity.y > off.y);
-	}
-
-	// A submarine as a scene holds it (children "Destroyed" and "Damaged"), inactive until the test wakes it.
-	private static GameObject Submarine(Vector3 position, params Type[] extra) {
-		GameObject sub = Place("Submarine", new[] { typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(SubmarineController) }.Concat(extra).ToArray());
-		sub.transform.position = position;
-		sub.GetComponent<CircleCollider2D>().radius = 50f;
-		Child(sub, "Destroyed");
-		Child(sub, "Damaged");
-		return sub;
 	}
 
 	// The submarine's sonar (layer 10) and receiver, its waves finding layer 9.
@@ -595,18 +610,6 @@ public class GameplayTests : GameTest {
 		GameObject go = Place(name, new[] { typeof(CircleCollider2D) }.Concat(types).ToArray());
 		go.transform.position = position;
 		go.GetComponent<CircleCollider2D>().radius = radius;
-		return go;
-	}
-
-	private static GameObject Child(GameObject parent, string name, params Type[] types) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		go.transform.localRotation = Quaternion.identity;
-		go.transform.localScale = Vector3.one;
-		foreach (Type type in types) {
-			go.AddComponent(type);
-		}
 		return go;
 	}
 

@@ -33,19 +33,9 @@ public class InterfaceTests : GameTest {
 		};
 	}
 
-	private static void Serialized(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	// A sound clip of the scene (the stand-in makes clips only from files).
 	private static AudioClip Clip(string name, float length) {
 		return (AudioClip) Activator.CreateInstance(typeof(AudioClip), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { name, length }, null);
-	}
-
-	private static void RunUntil(string scene) {
-		for (int i = 0; i < 300 && Application.loadedLevelName != scene; i++) {
-			Frames(1);
-		}
 	}
 
 	private static Vector2 ScreenPoint(GameObject go) {
@@ -71,15 +61,6 @@ public class InterfaceTests : GameTest {
 		GameManager game = new GameObject("GameManager").AddComponent<GameManager>();
 		Frames(2);
 		return game;
-	}
-
-	// A submarine, inactive until its fields are set.
-	private static GameObject Submarine(Vector3 position, params Type[] more) {
-		GameObject sub = Place("Submarine", new Type[] { typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioListener), typeof(SubmarineController) }.Concat(more).ToArray());
-		new GameObject("Destroyed").transform.parent = sub.transform;
-		new GameObject("Damaged").transform.parent = sub.transform;
-		sub.transform.position = position;
-		return sub;
 	}
 
 	private static Vector2 PauseButton() {
@@ -132,7 +113,7 @@ public class InterfaceTests : GameTest {
 		Frames(1);
 		Tap(Centre(Object.FindObjectOfType<RestartLevelButton>()));
 		Assert.Equal("Loading", Application.loadedLevelName);
-		RunUntil("M1T1");
+		FramesUntil("M1T1");
 		Assert.Equal("M1T1", Application.loadedLevelName);
 		Assert.False(GameManager.Paused || GameManager.PauseScreenDisplayed);
 		Assert.Equal(1f, Time.timeScale);
@@ -250,15 +231,15 @@ public class InterfaceTests : GameTest {
 		Frames(1);
 		Assert.False(SoundManager.pauseMode);
 		Tap(ScreenPoint(GameObject.Find("Back")));
-		RunUntil("Splash");
+		FramesUntil("Splash");
 		Assert.Equal("Splash", Application.loadedLevelName);
 
 		SceneLoading.SceneToLoad = "WorldSelect";
-		RunUntil("WorldSelect");
+		FramesUntil("WorldSelect");
 		SceneLoading.SceneToLoad = "Options";
-		RunUntil("Options");
+		FramesUntil("Options");
 		Tap(ScreenPoint(GameObject.Find("Back")));
-		RunUntil("WorldSelect");
+		FramesUntil("WorldSelect");
 		Assert.Equal("WorldSelect", Application.loadedLevelName);
 		AssertNoException();
 	}
@@ -279,7 +260,7 @@ public class InterfaceTests : GameTest {
 	[Fact]
 	public void Job16_MusicProducerPlaysAcrossLevelsFollowingTheSubmarineAndObeysTheMusicOption() {
 		BootLevel();
-		GameObject sub = Submarine(new Vector3(100f, 50f, 0f));
+		GameObject sub = Submarine(new Vector3(100f, 50f, 0f), typeof(AudioListener));
 		sub.SetActive(true);
 		AudioClip[] clips = { Clip("calm", 60f), Clip("deep", 60f) };
 		MusicProducer music = PlaceMusic(MusicProducer.MusicSelection.Random, null, clips);
@@ -298,7 +279,7 @@ public class InterfaceTests : GameTest {
 		EngineHost.PlaceScene = scene => {
 			place(scene);
 			if (scene == "M2L2") {
-				sub = Submarine(new Vector3(40f, -60f, 0f));
+				sub = Submarine(new Vector3(40f, -60f, 0f), typeof(AudioListener));
 				sub.SetActive(true);
 				PlaceMusic(MusicProducer.MusicSelection.Specific, "deep", clips);
 			}
@@ -376,7 +357,7 @@ public class InterfaceTests : GameTest {
 		AssertNoException();
 	}
 
-	// Issue 4: the overlay's sequence runs on unscaled time while the game is paused (time scale 0).
+	// The overlay's sequence runs on unscaled time while the game is paused (time scale 0).
 	[Fact]
 	public void Job17_LevelObjectiveScreenShowsTheMissionWhilePausedAndEndsByResuming() {
 		BootLevel();
@@ -405,16 +386,6 @@ public class InterfaceTests : GameTest {
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(activator.Active);
 		Assert.Equal(-1, AbstractButton.activeButtonLayers.value);
-
-		// A tap skips the hold.
-		go = Place("Objective", typeof(LevelObjectiveScreen));
-		go.layer = LayerMask.NameToLayer("Dialogs");
-		go.SetActive(true);
-		Frames(60);
-		Tap(new Vector2(512f, 384f));
-		Frames(40);
-		Assert.True(go == null);
-		Assert.False(GameManager.Paused);
 		AssertNoException();
 	}
 

@@ -13,15 +13,6 @@ using Object = UnityEngine.Object;
 // Jobs 12 (objectives and level end) and 13 (success screen), the score, the saved progress and
 // the objectives' rules.
 public class LevelEndTests : GameTest {
-	private static GameObject Submarine() {
-		GameObject sub = Place("Submarine", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(SubmarineController));
-		Child(sub, "Destroyed");
-		Child(sub, "Damaged");
-		sub.GetComponent<CircleCollider2D>().radius = 20f;
-		sub.SetActive(true);
-		return sub;
-	}
-
 	private static void CheckPointAt(string name, float x) {
 		GameObject go = Place(name, typeof(SpriteRenderer), typeof(CheckPoint));
 		go.GetComponent<CircleCollider2D>().isTrigger = true;
@@ -109,7 +100,8 @@ public class LevelEndTests : GameTest {
 		GameManager game = Begin("Presplash");
 		Application.LoadLevel("M1T1");
 		Frames(1);
-		GameObject sub = Submarine();
+		GameObject sub = Submarine(Vector3.zero);
+		sub.SetActive(true);
 		Frames(30);
 		sub.transform.position = new Vector3(200f, 0f, 0f);
 		Frames(5);
@@ -143,7 +135,7 @@ public class LevelEndTests : GameTest {
 		Assert.Equal(1000 - 5 - 30 + 200, score);
 		Assert.Equal("World 2 - Mission 1", screen.missionLabel.text);
 
-		// Issue 4: the sequence counts DisplayedScore up and shows the buttons at its end.
+		// The sequence counts DisplayedScore up and shows the buttons at its end.
 		Frames(60);
 		Assert.InRange(screen.DisplayedScore, 1, score - 1);
 		Assert.Equal(screen.DisplayedScore.ToString(), screen.scoreLabel.text);
@@ -220,7 +212,7 @@ public class LevelEndTests : GameTest {
 	}
 
 	[Fact]
-	public void Issue5_StarsAndBestScoreSavedByEndLevelAreRestoredByTheNextStart() {
+	public void StarsAndBestScoreSavedByEndLevelAreRestoredByTheNextStart() {
 		EngineHost.PrefsPath = Path.GetTempFileName();
 		EngineHost.PlaceScene = scene => {
 			Common(scene);

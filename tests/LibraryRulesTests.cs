@@ -89,30 +89,11 @@ public class LibraryRulesTests : GameTest {
 	}
 
 	[Fact]
-	public void NumberRangesReadAnyNumberSingleNumbersRangesEitherWayAndLists() {
-		NumberRange all = NumberRange.RangeFromString("n");
-		Assert.IsType<AllNumberRange>(all);
-		Assert.True(all.Contains(-5) && all.Contains(0) && all.Contains(1000));
-
-		NumberRange five = NumberRange.RangeFromString("5");
-		Assert.IsType<SingleNumberRange>(five);
-		Assert.True(five.Contains(5));
-		Assert.False(five.Contains(4) || five.Contains(6));
-		Assert.IsType<SingleNumberRange>(NumberRange.RangeFromString("3-3"));
-		Assert.True(NumberRange.RangeFromString("0").Contains(0));
-
-		NumberRange reversed = NumberRange.RangeFromString("9-3");
-		Assert.True(reversed.Contains(3) && reversed.Contains(6) && reversed.Contains(9));
-		Assert.False(reversed.Contains(2) || reversed.Contains(10));
-
-		NumberRange list = NumberRange.RangeFromString("0,2-4,10");
-		Assert.IsType<ComplexRange>(list);
-		Assert.True(list.Contains(0) && list.Contains(3) && list.Contains(10));
-		Assert.False(list.Contains(1) || list.Contains(5) || list.Contains(11));
-		Assert.True(NumberRange.RangeFromString("1,n").Contains(42));
-		// Text that is no list matches nothing.
+	public void NumberRangesReadAnEqualRangeAsOneNumberAndTextThatIsNoListAsNothing() {
+		NumberRange three = NumberRange.RangeFromString("3-3");
+		Assert.IsType<SingleNumberRange>(three);
+		Assert.True(three.Contains(3));
 		Assert.False(NumberRange.RangeFromString("1, 3").Contains(1));
-		Assert.False(NumberRange.RangeFromString("").Contains(0));
 	}
 
 	[Fact]

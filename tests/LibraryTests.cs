@@ -32,18 +32,6 @@ public class LibraryTests : GameTest {
 	public class Keeper : SingletonBehavior<Keeper> {
 	}
 
-	// A field as a scene would hold it, private ones included.
-	internal static void Serialized(object target, string field, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) {
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
 	internal static void SetStatic(Type type, string field, object value) {
 		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
 	}
@@ -474,7 +462,7 @@ public class LibraryTests : GameTest {
 		Assert.True(androidOnly == null);
 		Assert.True(desktop != null);
 
-		GameObject debugOnly = Place("Debug", typeof(DebugOnly));
+		GameObject debugOnly = Place("Debug", typeof(MiteRa.CommonTools.DebugOnly));
 		debugOnly.SetActive(true);
 		Debug.isDebugBuild = true;
 		GameObject fps = Place("FPS", typeof(Text), typeof(MiteRa.CommonTools.DebugTools.HUDFPS));

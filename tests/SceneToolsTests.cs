@@ -8,10 +8,6 @@ using Xunit;
 public class SceneToolsTests : GameTest {
 	private static Material bar;
 
-	private static void Serialized(Object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	private static void PlaceScene(string scene, float minDisplayTime) {
 		MainCamera();
 		if (scene == "Loading") {
@@ -21,15 +17,6 @@ public class SceneToolsTests : GameTest {
 			Serialized(manager, "minDisplayTime", minDisplayTime);
 			go.SetActive(true);
 		}
-	}
-
-	private static int FramesUntil(string scene) {
-		int frames = 0;
-		while (Application.loadedLevelName != scene && frames < 600) {
-			Frames(1);
-			frames++;
-		}
-		return frames;
 	}
 
 	[Fact]
