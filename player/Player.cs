@@ -1,7 +1,7 @@
 // The start: a short console program that does the Unity player's part for the game under the engine
 // stand-in. It places the first scene's GameManager object (on the main camera) and, whenever the
-// Loading scene loads, its LoadingManager; loads the scene named on its command line through the
-// game's LoadingManager; steps frames; reads commands from standard input and prints what the screen
+// Loading scene loads, the library's LoadingManager; loads the scene named on its command line through
+// that LoadingManager; steps frames; reads commands from standard input and prints what the screen
 // shows (active GUIText and TextMesh texts) and the log.
 using System;
 using System.Collections.Generic;
