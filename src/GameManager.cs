@@ -201,9 +201,9 @@ public class GameManager : MonoBehaviour {
 		if (Debug.isDebugBuild) {
 			UpdateDebugText();
 		}
-		// The end check runs every frame until the level has ended. levelEndAt stays 0 until
-		// OnLevelEndingComplete sets it.
-		if (currentLevel != null && levelEndAt == 0) {
+		// The end check runs every frame until the level has ended, while the level is the loaded
+		// scene. levelEndAt stays 0 until OnLevelEndingComplete sets it.
+		if (currentLevel != null && levelEndAt == 0 && Application.loadedLevelName == currentLevel.Id) {
 			ShouldEndLevel(0f);
 		}
 	}

@@ -76,12 +76,14 @@ public class LevelEndTests : GameTest {
 	private LevelEndSuccessManager screen;
 	private SonarEmitter rock;
 
-	// M2L1 (its main objective: the hidden rock) started from the first scene, with a success scene.
+	// M2L1 (its main objective: the hidden rock; its map frame for the pause screen) started from the
+	// first scene, with a success scene.
 	private GameManager PlayM2L1() {
 		EngineHost.PlaceScene = scene => {
 			Common(scene);
 			if (scene == "M2L1") {
 				rock = Emitter(true);
+				new GameObject("Lower ground").transform.localScale = new Vector3(20f, 10f, 1f);
 			} else if (scene == "LevelEndSuccess") {
 				screen = SuccessScene();
 			}
@@ -186,6 +188,23 @@ public class LevelEndTests : GameTest {
 		Frames(160);
 		Assert.Equal("Best score: " + best, screen.bestScoreLabel.text);
 		Assert.DoesNotContain("New!", screen.gearLabels[0].text);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void RetryAndExitFromThePauseScreenLeaveAnUndiscoveredLevelUnfinished() {
+		PlayM2L1();
+		Vector2 pause = GameObject.Find("PauseButton").GetComponent<GUITexture>().GetScreenRect().center;
+		Tap(pause);
+		Frames(1);
+		Tap(Object.FindObjectOfType<RestartLevelButton>().GetComponent<GUITexture>().GetScreenRect().center);
+		Assert.Equal("Loading", Application.loadedLevelName);
+		FramesUntil("M2L1");
+		Tap(pause);
+		Frames(1);
+		Tap(Object.FindObjectsOfType<LoadLevelButton>().Single(b => b.levelName == "WorldSelect").GetComponent<GUITexture>().GetScreenRect().center);
+		FramesUntil("WorldSelect");
+		Assert.False(PlayerPrefs.HasKey("LevelStars") || PlayerPrefs.HasKey("LevelBestScores"));
 		AssertNoException();
 	}
 
