@@ -89,7 +89,7 @@ public class GameplayTests : GameTest {
 		Assert.Equal(0f, FogAlpha(fog, rock.transform.position));
 	}
 
-	// Job 8 (and job 5's count of objective mines): capture near the detector, with and without the defuse button.
+	// Job 8 (and job 5's count of objective mines and its gauge): capture near the detector, with and without the defuse button.
 	[Fact]
 	public void Job08_NearMinesAreCapturedPassivelyOrWhileTheDefuseButtonIsHeldAndFillTheGauge() {
 		GameObject defuser = null;
@@ -98,6 +98,7 @@ public class GameplayTests : GameTest {
 			passive = MineAt("Passive", new Vector3(100f, 0f, 0f), Mine.DefuseMode.Passive);
 			MineAt("Active", new Vector3(-100f, 0f, 0f), Mine.DefuseMode.Active);
 			MineAt("Decoy", new Vector3(0f, 500f, 0f), Mine.DefuseMode.Passive).isObjective = false;
+			MineAt("Far", new Vector3(0f, -600f, 0f), Mine.DefuseMode.Passive);
 			defuser = Place("Defuse", typeof(BoxCollider2D), typeof(AbstractButton));
 			defuser.transform.position = new Vector3(0f, -300f, 0f);
 			defuser.transform.localScale = new Vector3(80f, 80f, 1f);
@@ -107,9 +108,11 @@ public class GameplayTests : GameTest {
 			sub.GetComponent<SubmarineController>().mineDefuser = defuser.GetComponent<AbstractButton>();
 			sub.SetActive(true);
 		});
-		MineJauge gauge = Object.FindObjectOfType<MineJauge>();
-		Assert.Equal(2, game.TotalMines);
-		Assert.Equal(2, gauge.GetComponentsInChildren<MineIndicator>().Count(indicator => indicator.enabled));
+		MineIndicator[] slots = Object.FindObjectOfType<MineJauge>().GetComponentsInChildren<MineIndicator>();
+		Func<string> sprites = () => string.Join(",", slots.Take(3).Select(slot => slot.GetComponent<SpriteRenderer>().sprite.name));
+		Assert.Equal(3, game.TotalMines);
+		Assert.Equal(3, slots.Count(indicator => indicator.enabled));
+		Assert.Equal("jauge-mine-off,jauge-mine-off,jauge-mine-off", sprites());
 
 		// While the passive mine is being captured its ring grows through its tween.
 		Frames(30);
@@ -128,6 +131,7 @@ public class GameplayTests : GameTest {
 		Frames(70);
 		Assert.Equal(2, game.FoundMines);
 		Assert.False(defuser.activeSelf);
+		Assert.Equal("jauge-mine-on,jauge-mine-on,jauge-mine-off", sprites());
 	}
 
 	// Job 9: a collision with a damaging rock, then one that sinks the submarine.
