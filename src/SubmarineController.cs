@@ -173,6 +173,9 @@ public class SubmarineController : MonoBehaviour {
 			
 			if(this.mineDefuser != null) {
 				this.mineDefuser.gameObject.SetActive(this.mineDetector.HasActiveDefusingMines);
+				if(!this.mineDefuser.gameObject.activeSelf) {
+					this.mineDefuser.Reset();
+				}
 			}
 		}
 	}

@@ -93,10 +93,11 @@ public class GameplayTests : GameTest {
 	[Fact]
 	public void Job08_NearMinesAreCapturedPassivelyOrWhileTheDefuseButtonIsHeldAndFillTheGauge() {
 		GameObject defuser = null;
-		Mine passive = null;
+		Mine passive = null, second = null;
 		GameManager game = Level("M1T2", () => {
 			passive = MineAt("Passive", new Vector3(100f, 0f, 0f), Mine.DefuseMode.Passive);
 			MineAt("Active", new Vector3(-100f, 0f, 0f), Mine.DefuseMode.Active);
+			second = MineAt("Second", new Vector3(600f, 0f, 0f), Mine.DefuseMode.Active);
 			MineAt("Decoy", new Vector3(0f, 500f, 0f), Mine.DefuseMode.Passive).isObjective = false;
 			defuser = Place("Defuse", typeof(BoxCollider2D), typeof(AbstractButton));
 			defuser.transform.position = new Vector3(0f, -300f, 0f);
@@ -108,8 +109,8 @@ public class GameplayTests : GameTest {
 			sub.SetActive(true);
 		});
 		MineJauge gauge = Object.FindObjectOfType<MineJauge>();
-		Assert.Equal(2, game.TotalMines);
-		Assert.Equal(2, gauge.GetComponentsInChildren<MineIndicator>().Count(indicator => indicator.enabled));
+		Assert.Equal(3, game.TotalMines);
+		Assert.Equal(3, gauge.GetComponentsInChildren<MineIndicator>().Count(indicator => indicator.enabled));
 
 		// While the passive mine is being captured its ring grows through its tween.
 		Frames(30);
@@ -128,6 +129,16 @@ public class GameplayTests : GameTest {
 		Frames(70);
 		Assert.Equal(2, game.FoundMines);
 		Assert.False(defuser.activeSelf);
+
+		// The finger lifts off the hidden button: the next active mine waits for the button to be held again.
+		Input.SetTouches(new Touch { fingerId = 1, position = OnScreen(defuser.transform), phase = TouchPhase.Ended });
+		second.transform.position = new Vector3(0f, 100f, 0f);
+		Frames(70);
+		Assert.True(defuser.activeSelf);
+		Assert.Equal(2, game.FoundMines);
+		Input.SetTouches(new Touch { fingerId = 2, position = OnScreen(defuser.transform), phase = TouchPhase.Began });
+		Frames(70);
+		Assert.Equal(3, game.FoundMines);
 	}
 
 	// Job 9: a collision with a damaging rock, then one that sinks the submarine.

@@ -137,6 +137,11 @@ public class LibraryTests : GameTest {
 		Assert.DoesNotContain("Clicked", events);
 		Assert.False(button.isDragged);
 
+		// A flick off the button leaves it up, so the next press goes down again.
+		events.Clear();
+		LibraryRulesTests.Touches(TouchPhase.Began, 712f, TouchPhase.Ended, 900f, TouchPhase.Began, 712f);
+		Assert.Equal(new[] { "InputDown", "Enter", "Pushed", "InputUpOutside", "InputDown", "Enter", "Pushed" }, events);
+
 		events.Clear();
 		button.SimulateClick();
 		button.enabled = false;

@@ -292,10 +292,10 @@ namespace MiteRa.CommonTools.Controllers
 						// lifts.
 						if (touchFingerInfos.Count == 0)
 						{
+							buttonIsDown = false;
 							// When the last finger is lifted, we check whether it was lifted over the button.
 							if (ContainsMouse(touch.position))
 							{
-								buttonIsDown = false;
 								if (Released != null)
 								{
 									Released(this, touch.position);
