@@ -87,6 +87,15 @@ public class GameplayTests : GameTest {
 		Assert.True(sub.GetComponent<SonarReceiver>().Active);
 		Assert.True(GameObjectPool.GetInstance("SonarWaveTrace").Allocated > 0);
 		Assert.Equal(0f, FogAlpha(fog, rock.transform.position));
+
+		// With no sonar button, its own button at the bottom centre sends a wave when tapped, not when tapped beside.
+		SubmarineController controller = sub.GetComponent<SubmarineController>();
+		controller.sonarButton = null;
+		controller.sendButtonTexture = new Texture2D(300, 60);
+		Tap(new Vector2(400f, 50f));
+		Assert.Equal(2, game.Waves);
+		Tap(new Vector2(700f, 50f));
+		Assert.Equal(2, game.Waves);
 	}
 
 	// Job 8 (and job 5's count of objective mines): capture near the detector, with and without the defuse button.

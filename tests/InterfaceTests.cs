@@ -278,31 +278,35 @@ public class InterfaceTests : GameTest {
 
 	[Fact]
 	public void Job16_MusicProducerPlaysAcrossLevelsFollowingTheSubmarineAndObeysTheMusicOption() {
-		BootLevel();
-		GameObject sub = Submarine(new Vector3(100f, 50f, 0f));
-		sub.SetActive(true);
+		BootLevel("WorldSelect");
 		AudioClip[] clips = { Clip("calm", 60f), Clip("deep", 60f) };
 		MusicProducer music = PlaceMusic(MusicProducer.MusicSelection.Random, null, clips);
 		Frames(1);
 		Assert.Contains(music.audio.clip, clips);
 		Assert.True(music.audio.isPlaying);
 		Assert.Equal(music.audio.clip.name, MusicProducer.PlayingMusicKey);
+
+		// In each level, the level's producer asks for its track and leaves; the first one plays it there.
+		GameObject sub = null;
+		Action<string> place = EngineHost.PlaceScene;
+		EngineHost.PlaceScene = scene => {
+			place(scene);
+			if (scene.StartsWith("M")) {
+				sub = Submarine(new Vector3(40f, -60f, 0f));
+				sub.SetActive(true);
+			}
+			if (scene == "M2L2") {
+				PlaceMusic(MusicProducer.MusicSelection.Specific, "deep", clips);
+			}
+		};
 		// The music's listener replaces the submarine's, and follows it.
+		Application.LoadLevel("M1T1");
+		Frames(2);
 		Assert.Null(sub.GetComponent<AudioListener>());
 		sub.transform.position = new Vector3(-300f, 20f, 0f);
 		Frames(1);
 		Assert.Equal(sub.transform.position, music.transform.position);
 
-		// The next level's producer asks for its track and leaves; the first one plays it there.
-		Action<string> place = EngineHost.PlaceScene;
-		EngineHost.PlaceScene = scene => {
-			place(scene);
-			if (scene == "M2L2") {
-				sub = Submarine(new Vector3(40f, -60f, 0f));
-				sub.SetActive(true);
-				PlaceMusic(MusicProducer.MusicSelection.Specific, "deep", clips);
-			}
-		};
 		Application.LoadLevel("M2L2");
 		Frames(2);
 		Assert.Same(music, Object.FindObjectsOfType<MusicProducer>().Single());

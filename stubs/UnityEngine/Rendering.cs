@@ -2,7 +2,7 @@
 // rendering. Cameras with real orthographic and perspective projections, renderers and their bounds,
 // meshes, materials (a real property bag), shaders, textures with real pixels, sprites, fonts,
 // TextMesh, GUITexture/GUIText with real hit tests, GL/Gizmos/Graphics/GUI calls and particle systems.
-// Values are kept; nothing is drawn.
+// Values are kept; nothing is drawn. GUI.Button answers the touches of the frame.
 using System;
 using System.Collections.Generic;
 
@@ -751,7 +751,14 @@ namespace UnityEngine {
 	}
 
 	public static class GUI {
+		// True in the frame a touch is released inside the rect, in GUI coordinates (y down from the top).
 		public static bool Button(Rect position, Texture image, GUIStyle style) {
+			foreach (Touch touch in Input.touches) {
+				float x = touch.position.x, y = Screen.height - touch.position.y;
+				if (touch.phase == TouchPhase.Ended && x >= position.xMin && x < position.xMax && y >= position.yMin && y < position.yMax) {
+					return true;
+				}
+			}
 			return false;
 		}
 	}
