@@ -112,18 +112,27 @@ public class GameplayTests : GameTest {
 		Assert.True(sub.GetComponent<SonarReceiver>().Active);
 		Assert.True(GameObjectPool.GetInstance("SonarWaveTrace").Allocated > 0);
 		Assert.Equal(0f, FogAlpha(fog, rock.transform.position));
+
+		// With no sonar button, its own button at the bottom centre sends a wave when tapped, not when tapped beside.
+		SubmarineController controller = sub.GetComponent<SubmarineController>();
+		controller.sonarButton = null;
+		controller.sendButtonTexture = new Texture2D(300, 60);
+		Tap(new Vector2(400f, 50f));
+		Assert.Equal(2, game.Waves);
+		Tap(new Vector2(700f, 50f));
+		Assert.Equal(2, game.Waves);
 	}
 
 	// Job 8 (and job 5's count of objective mines and its gauge): capture near the detector, with and without the defuse button.
 	[Fact]
 	public void Job08_NearMinesAreCapturedPassivelyOrWhileTheDefuseButtonIsHeldAndFillTheGauge() {
 		GameObject defuser = null;
-		Mine passive = null;
+		Mine passive = null, second = null;
 		GameManager game = Level("M1T2", () => {
 			passive = MineAt("Passive", new Vector3(100f, 0f, 0f), Mine.DefuseMode.Passive);
 			MineAt("Active", new Vector3(-100f, 0f, 0f), Mine.DefuseMode.Active);
+			second = MineAt("Second", new Vector3(600f, 0f, 0f), Mine.DefuseMode.Active);
 			MineAt("Decoy", new Vector3(0f, 500f, 0f), Mine.DefuseMode.Passive).isObjective = false;
-			MineAt("Far", new Vector3(0f, -600f, 0f), Mine.DefuseMode.Passive);
 			defuser = Place("Defuse", typeof(BoxCollider2D), typeof(AbstractButton));
 			defuser.transform.position = new Vector3(0f, -300f, 0f);
 			defuser.transform.localScale = new Vector3(80f, 80f, 1f);
@@ -157,6 +166,16 @@ public class GameplayTests : GameTest {
 		Assert.Equal(2, game.FoundMines);
 		Assert.False(defuser.activeSelf);
 		Assert.Equal("jauge-mine-on,jauge-mine-on,jauge-mine-off", sprites());
+
+		// The finger lifts off the hidden button: the next active mine waits for the button to be held again.
+		Input.SetTouches(new Touch { fingerId = 1, position = OnScreen(defuser.transform), phase = TouchPhase.Ended });
+		second.transform.position = new Vector3(0f, 100f, 0f);
+		Frames(70);
+		Assert.True(defuser.activeSelf);
+		Assert.Equal(2, game.FoundMines);
+		Input.SetTouches(new Touch { fingerId = 2, position = OnScreen(defuser.transform), phase = TouchPhase.Began });
+		Frames(70);
+		Assert.Equal(3, game.FoundMines);
 	}
 
 	// Job 9: a collision with a damaging rock, then one that sinks the submarine.
