@@ -100,6 +100,9 @@ public class SonarEmitter : MonoBehaviour  {
             wavePulseProp.speed = waveProp.Speed;
             wavePulseProp.baseColor = new Color(1, 1, 1, 0.5f);
 			wavePulseProp.angleRange = emitter.angleRange;
+			// A reused trace was set up by the pool with its previous values: it is set up again.
+			wavePulseProp.Deallocate();
+			wavePulseProp.Allocate();
 		}
       
 		PlayWaveSound(emitter);

@@ -73,6 +73,7 @@ public class SonarReceiver : BasicActivator  {
                     var waveTrace = waveTraceObject.GetComponent<SonarWaveTrace>();
                     // Trace length is capped at the wave's range.
                     waveTrace.distance = Mathf.Min(wave.MaxDistance, Vector2.Distance(wave.transform.position, transform.position));
+                    waveTrace.Allocate();
 				}
 				_color = Color.green;
                 // The echo stops once received so it cannot trigger again.

@@ -87,6 +87,18 @@ public class GameplayTests : GameTest {
 		Assert.True(sub.GetComponent<SonarReceiver>().Active);
 		Assert.True(GameObjectPool.GetInstance("SonarWaveTrace").Allocated > 0);
 		Assert.Equal(0f, FogAlpha(fog, rock.transform.position));
+
+		// Once faded, the traces are taken again from their pools for a nearer rock and a longer ping:
+		// each is drawn at its new length.
+		rock.transform.position = new Vector3(250f, 0f, 0f);
+		sub.GetComponent<SonarEmitter>().waveMaxDistance = 1200f;
+		Frames(60);
+		Tap(OnScreen(button.transform));
+		Frames(30);
+		Assert.Equal(1200f, Object.FindObjectOfType<SonarWavePulsedTrace>().GetComponent<MeshFilter>().sharedMesh.vertices[1].magnitude, 1);
+		SonarWaveTrace[] traces = Object.FindObjectsOfType<SonarWaveTrace>();
+		Assert.NotEmpty(traces);
+		Assert.All(traces, trace => Assert.InRange(trace.transform.localScale.x, 225f, 245f));
 	}
 
 	// Job 8 (and job 5's count of objective mines): capture near the detector, with and without the defuse button.

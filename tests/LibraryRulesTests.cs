@@ -100,6 +100,7 @@ public class LibraryRulesTests : GameTest {
 		Assert.False(five.Contains(4) || five.Contains(6));
 		Assert.IsType<SingleNumberRange>(NumberRange.RangeFromString("3-3"));
 		Assert.True(NumberRange.RangeFromString("0").Contains(0));
+		Assert.True(NumberRange.RangeFromString("07").Contains(7));
 
 		NumberRange reversed = NumberRange.RangeFromString("9-3");
 		Assert.True(reversed.Contains(3) && reversed.Contains(6) && reversed.Contains(9));
@@ -110,6 +111,7 @@ public class LibraryRulesTests : GameTest {
 		Assert.True(list.Contains(0) && list.Contains(3) && list.Contains(10));
 		Assert.False(list.Contains(1) || list.Contains(5) || list.Contains(11));
 		Assert.True(NumberRange.RangeFromString("1,n").Contains(42));
+		Assert.True(NumberRange.RangeFromString("1,07").Contains(7));
 		// Text that is no list matches nothing.
 		Assert.False(NumberRange.RangeFromString("1, 3").Contains(1));
 		Assert.False(NumberRange.RangeFromString("").Contains(0));

@@ -205,15 +205,15 @@ public class LibraryTests : GameTest {
 		anchor.offsetFromAnchor = Vector2.zero;
 		Frames(1);
 		Assert.Equal(new Vector3(0f, 0f, 3f), go.transform.position);
-		bool done = false;
-		anchor.PopStatusWithAnimation(0.5f, Holoville.HOTween.EaseType.Linear, () => done = true);
+		int done = 0;
+		anchor.PopStatusWithAnimation(0.5f, Holoville.HOTween.EaseType.Linear, () => done++);
 		Frames(1);
 		Assert.InRange(go.transform.position.x, 0f, 30f);
 		Frames(14);
 		Assert.InRange(go.transform.position.x, 150f, 260f);
-		Assert.False(done);
+		Assert.Equal(0, done);
 		Frames(20);
-		Assert.True(done);
+		Assert.Equal(1, done);
 		Assert.Equal(new Vector3(412f, 334f, 3f), go.transform.position);
 
 		GameObject label = Place("Label", typeof(GUITexture), typeof(GUIText), typeof(ScreenResolutionAdapter));
@@ -298,6 +298,7 @@ public class LibraryTests : GameTest {
 	public void Job26_TextAndNumberToolsDoWhatTheGameAsksOfThem() {
 		Assert.Equal("<b>Bold</b> and <color=\"red\"><size=\"12\"><i>red</i></size></color>",
 			StringTools.ConvertHTMLToUnityFormat("<strong>Bold</strong> and <font color=\"red\" size=\"12\" face=\"x\"><em>red</em></font><em></em>"));
+		Assert.Equal("Press <i>Start</i>", StringTools.ConvertHTMLToUnityFormat("Press <EM>Start</EM>"));
 		Assert.Equal("one two\nthree\nfour five", StringTools.SplitInLines("one two three\nfour five", 8));
 		Assert.Equal("fr", StringTools.SystemToISOLanguage(SystemLanguage.French));
 		Assert.Equal("jp", StringTools.SystemToISOLanguage(SystemLanguage.Japanese));

@@ -38,9 +38,7 @@ namespace MiteRa.CommonTools
                 else
                 {
                     value = match.Value;
-                    String tag = match.Groups[1].Captures[0].Value;
-                    // Matching ignores case but the switch does not, so an upper-case tag is kept
-                    // unchanged, which would make the loop match it again forever.
+                    String tag = match.Groups[1].Captures[0].Value.ToLower();
                     switch (tag)
                     {
                         case "strong":
@@ -48,7 +46,7 @@ namespace MiteRa.CommonTools
                             var newTag = tag == "em" ? "i" : "b";
                             var pattern = String.Format(@"<(/?){0}>", tag);
 
-                            value = Regex.Replace(value, pattern, String.Format("<$1{0}>", newTag)); ;
+                            value = Regex.Replace(value, pattern, String.Format("<$1{0}>", newTag), RegexOptions.IgnoreCase); ;
                             break;
                         case "font":
                             Match colorMatch = colorRegex.Match(match.Groups[2].Captures[0].Value);

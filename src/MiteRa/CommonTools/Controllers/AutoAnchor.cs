@@ -227,9 +227,8 @@ namespace MiteRa.CommonTools.Controllers
 			// Tweens the public field by name; renaming offsetFromAnchor breaks the animation.
 			positionParams.Prop("offsetFromAnchor", status.offsetFromAnchor);
 			positionParams.Ease(easing);
-			// With a fresh sequence the callback is attached to both the sequence and the tween,
-			// so it can run twice.
-			if (completeCallback != null)
+			// A fresh sequence already runs the callback; a given one gets it from the tween.
+			if (completeCallback != null && _sequence != null)
 			{
 				positionParams.OnComplete (delegate() {
 					completeCallback();

@@ -5,9 +5,9 @@ namespace MiteRa.CommonTools.RangedNumbers
 {
 	public class NumberRange {
 		/// <summary>
-		/// A single number without leading zeros, for example "7" but not "07".
+		/// A single number, leading zeros allowed as in ranges: "7" or "07".
 		/// </summary>
-		static Regex numberRE = new Regex("^(0|[1-9][0-9]*)$");
+		static Regex numberRE = new Regex("^[0-9]+$");
 		static Regex rangeRE = new Regex("^([0-9]+)-([0-9]+)$");
 		
 		private int start;
