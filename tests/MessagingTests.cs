@@ -21,6 +21,17 @@ public class MessagingTests : GameTest {
 		return manager;
 	}
 
+	// The same on iOS, where the device gives the token once the manager has registered.
+	private static APNSNotificationsManager ApnsManager(string url) {
+		NotificationServices.deviceToken = Token;
+		GameObject go = Place("Notifications", typeof(APNSNotificationsManager));
+		APNSNotificationsManager manager = go.GetComponent<APNSNotificationsManager>();
+		manager.deviceRegistrationURL = url;
+		manager.encryptionKey = Key;
+		go.SetActive(true);
+		return manager;
+	}
+
 	// Steps frames, letting the requests go, until done or the frames are spent.
 	private static void RunUntil(Func<bool> done, int frames) {
 		for (int i = 0; i < frames && !done(); i++) {
@@ -39,6 +50,26 @@ public class MessagingTests : GameTest {
 			Assert.Equal("DEADBEEF01", PlayerPrefs.GetString("registeredForAPNS"));
 			Frames(1);
 			Assert.True(manager == null);
+		}
+	}
+
+	[Fact]
+	public void AnApnsManagerRegistersItsTypesAndSendsTheDeviceTokenOnceOnly() {
+		using (StandIn server = new StandIn("registration 0 " + Key)) {
+			APNSNotificationsManager manager = ApnsManager(server.Url);
+			RunUntil(() => PlayerPrefs.HasKey("registeredForAPNS"), 1000);
+
+			Assert.Contains("NotificationServices.RegisterForRemoteNotificationTypes Badge, Sound, Alert", EngineHost.Log);
+			Assert.Equal(new[] { Registered }, server.Records);
+			Assert.Equal("DEADBEEF01", PlayerPrefs.GetString("registeredForAPNS"));
+			Frames(1);
+			Assert.True(manager == null);
+
+			// Started again with the same token and language, it posts nothing and goes.
+			manager = ApnsManager(server.Url);
+			RunUntil(() => manager == null, 200);
+			Assert.True(manager == null);
+			Assert.Single(server.Records);
 		}
 	}
 

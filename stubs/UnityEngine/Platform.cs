@@ -1,6 +1,7 @@
 // Part of the plain stand-in of the Unity engine (UnityEngine) that runs the game's scripts under Mono:
 // the platform. AndroidJavaObject/AndroidJavaClass stand in for a device (static fields are kept per
-// class, calls do nothing and are printed), Handheld movies return at once, the platform and language
+// class, calls do nothing and are printed), NotificationServices gives the device token the host sets
+// once the app has registered, Handheld movies return at once, the platform and language
 // enums are Unity 4.6's, and WWW/WWWForm make real HTTP requests on a background thread.
 using System;
 using System.Collections;
@@ -65,6 +66,28 @@ namespace UnityEngine {
 
 	public class AndroidJavaClass : AndroidJavaObject {
 		public AndroidJavaClass(string className) : base(className) {
+		}
+	}
+
+	[Flags]
+	public enum RemoteNotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+
+	// iOS remote notifications. The host sets deviceToken as the device would give it (null: none yet);
+	// it is read back only once the app has registered, as on a device.
+	public static class NotificationServices {
+		private static bool registered;
+		private static byte[] token;
+
+		internal static void Reset() { registered = false; token = null; }
+
+		public static void RegisterForRemoteNotificationTypes(RemoteNotificationType notificationTypes) {
+			registered = true;
+			EngineHost.Write("NotificationServices.RegisterForRemoteNotificationTypes " + notificationTypes);
+		}
+
+		public static byte[] deviceToken {
+			get { return registered ? token : null; }
+			set { token = value; }
 		}
 	}
 

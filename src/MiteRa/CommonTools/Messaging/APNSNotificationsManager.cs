@@ -6,6 +6,16 @@ namespace MiteRa.CommonTools.Messaging
     {
         protected override void Awake ()
         {
+            if (notificationTypeNames == null)
+            {
+                notificationTypeNames = System.Enum.GetNames(typeof(RemoteNotificationType));
+                notificationTypeValues = System.Enum.GetValues(typeof(RemoteNotificationType));
+            }
+            RemoteNotificationType types = RemoteNotificationType.None;
+            for (int i = 0; i < notificationTypeNames.Length; i++)
+                types |= (RemoteNotificationType) notificationTypeValues.GetValue(i);
+            NotificationServices.RegisterForRemoteNotificationTypes(types);
+            base.Awake();
         }
 
         #region registration
@@ -14,11 +24,11 @@ namespace MiteRa.CommonTools.Messaging
         private static System.Array notificationTypeValues;
 
         /// <summary>
-        /// Always null here, so no token is offered.
+        /// The device's token, null until the device has given one.
         /// </summary>
         protected override byte[] Token
         {
-            get { return null; }
+            get { return NotificationServices.deviceToken; }
         }
 
         #endregion
