@@ -113,14 +113,26 @@ public class GameplayTests : GameTest {
 		Assert.True(GameObjectPool.GetInstance("SonarWaveTrace").Allocated > 0);
 		Assert.Equal(0f, FogAlpha(fog, rock.transform.position));
 
+		// Once faded, the traces are taken again from their pools for a nearer rock and a longer ping:
+		// each is drawn at its new length.
+		rock.transform.position = new Vector3(250f, 0f, 0f);
+		sub.GetComponent<SonarEmitter>().waveMaxDistance = 1200f;
+		Frames(60);
+		Tap(OnScreen(button.transform));
+		Frames(30);
+		Assert.Equal(1200f, Object.FindObjectOfType<SonarWavePulsedTrace>().GetComponent<MeshFilter>().sharedMesh.vertices[1].magnitude, 1);
+		SonarWaveTrace[] traces = Object.FindObjectsOfType<SonarWaveTrace>();
+		Assert.NotEmpty(traces);
+		Assert.All(traces, trace => Assert.InRange(trace.transform.localScale.x, 225f, 245f));
+
 		// With no sonar button, its own button at the bottom centre sends a wave when tapped, not when tapped beside.
 		SubmarineController controller = sub.GetComponent<SubmarineController>();
 		controller.sonarButton = null;
 		controller.sendButtonTexture = new Texture2D(300, 60);
 		Tap(new Vector2(400f, 50f));
-		Assert.Equal(2, game.Waves);
+		Assert.Equal(3, game.Waves);
 		Tap(new Vector2(700f, 50f));
-		Assert.Equal(2, game.Waves);
+		Assert.Equal(3, game.Waves);
 	}
 
 	// Job 8 (and job 5's count of objective mines and its gauge): capture near the detector, with and without the defuse button.

@@ -89,10 +89,12 @@ public class LibraryRulesTests : GameTest {
 	}
 
 	[Fact]
-	public void NumberRangesReadAnEqualRangeAsOneNumberAndTextThatIsNoListAsNothing() {
+	public void NumberRangesReadAnEqualRangeAsOneNumberLeadingZerosAndTextThatIsNoListAsNothing() {
 		NumberRange three = NumberRange.RangeFromString("3-3");
 		Assert.IsType<SingleNumberRange>(three);
 		Assert.True(three.Contains(3));
+		Assert.True(NumberRange.RangeFromString("07").Contains(7));
+		Assert.True(NumberRange.RangeFromString("1,07").Contains(7));
 		Assert.False(NumberRange.RangeFromString("1, 3").Contains(1));
 	}
 
