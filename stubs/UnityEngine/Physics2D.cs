@@ -6,33 +6,18 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode2D {
-		Force, Impulse
-	}
-
 	public sealed class Rigidbody2D : Component {
 		public Vector2 velocity;
 		public float angularVelocity;
-		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public float gravityScale = 1f;
-		public bool isKinematic;
 		public bool fixedAngle;
 		private Vector2 force;
 		private float torque;
 		private bool sleeping;
 
 		public void AddForce(Vector2 force) {
-			AddForce(force, ForceMode2D.Force);
-		}
-
-		public void AddForce(Vector2 force, ForceMode2D mode) {
-			if (mode == ForceMode2D.Impulse) {
-				velocity += force / mass;
-			} else {
-				this.force += force;
-			}
+			this.force += force;
 			sleeping = false;
 		}
 
@@ -59,22 +44,22 @@ namespace UnityEngine {
 			if (circle != null) {
 				radius = Mathf.Max(circle.WorldRadius(), 0.01f);
 			}
-			return 0.5f * mass * radius * radius;
+			return 0.5f * radius * radius;
 		}
 
 		internal void Integrate(float dt) {
-			if (isKinematic || sleeping) {
+			if (sleeping) {
 				force = Vector2.zero;
 				torque = 0f;
 				return;
 			}
-			velocity += (force / mass + Physics2D.gravity * gravityScale) * dt;
+			velocity += force * dt;
 			velocity *= 1f / (1f + dt * drag);
 			if (fixedAngle) {
 				angularVelocity = 0f;
 			} else {
 				angularVelocity += torque / Inertia() * Mathf.Rad2Deg * dt;
-				angularVelocity *= 1f / (1f + dt * angularDrag);
+				angularVelocity *= 1f / (1f + dt * 0.05f);
 			}
 			force = Vector2.zero;
 			torque = 0f;
@@ -129,15 +114,10 @@ namespace UnityEngine {
 
 	public sealed class CircleCollider2D : Collider2D {
 		public float radius = 0.5f;
-		public Vector2 center;
 
 		internal float WorldRadius() {
 			Vector3 scale = transform.lossyScale;
 			return radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
-		}
-
-		internal override Vector2 WorldCenter() {
-			return transform.TransformPoint(center);
 		}
 
 		internal override bool Contains(Vector2 point) {
@@ -234,7 +214,6 @@ namespace UnityEngine {
 	}
 
 	public static class Physics2D {
-		public static Vector2 gravity = Vector2.zero;
 		private static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
 
 		private class Contact {
@@ -328,7 +307,7 @@ namespace UnityEngine {
 		// Pushes the dynamic bodies out of each other and removes their approaching speed.
 		private static void Separate(Contact c, bool entering) {
 			Rigidbody2D ra = c.a.attachedRigidbody, rb = c.b.attachedRigidbody;
-			bool moveA = ra != null && !ra.isKinematic, moveB = rb != null && !rb.isKinematic;
+			bool moveA = ra != null, moveB = rb != null;
 			if (!moveA && !moveB) {
 				return;
 			}
@@ -412,16 +391,14 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			contacts.Clear();
-			gravity = Vector2.zero;
 		}
 	}
 
 	public sealed class Rigidbody : Component {
 		public Vector3 velocity;
-		public float mass = 1f;
 
 		public void AddForce(Vector3 force) {
-			velocity += force / mass * Time.fixedDeltaTime;
+			velocity += force * Time.fixedDeltaTime;
 		}
 	}
 
@@ -439,17 +416,14 @@ namespace UnityEngine {
 	}
 
 	public sealed class BoxCollider : Collider {
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) {
 			hitInfo = new RaycastHit();
 			Matrix4x4 toLocal = transform.worldToLocalMatrix;
-			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin) - center, d = toLocal.MultiplyVector(ray.direction);
+			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin), d = toLocal.MultiplyVector(ray.direction);
 			float near = 0f, far = float.MaxValue;
 			for (int i = 0; i < 3; i++) {
 				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float half = (i == 0 ? size.x : i == 1 ? size.y : size.z) / 2f;
+				float half = 0.5f;
 				if (Mathf.Abs(di) < 1e-8f) {
 					if (Mathf.Abs(oi) > half) {
 						return false;
@@ -463,7 +437,7 @@ namespace UnityEngine {
 			if (near > far) {
 				return false;
 			}
-			Vector3 point = transform.localToWorldMatrix.MultiplyPoint3x4(o + d * near + center);
+			Vector3 point = transform.localToWorldMatrix.MultiplyPoint3x4(o + d * near);
 			float worldDistance = Vector3.Distance(ray.origin, point);
 			if (worldDistance > distance) {
 				return false;
