@@ -225,10 +225,8 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type needed in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 }) {
-					if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) {
-						AddComponent(needed);
-					}
+				if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null) {
+					AddComponent(require.m_Type0);
 				}
 			}
 			Component component = (Component) Activator.CreateInstance(type, true);
@@ -424,14 +422,6 @@ namespace UnityEngine {
 	public class YieldInstruction {
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction {
-		internal readonly float seconds;
-
-		public WaitForSeconds(float seconds) {
-			this.seconds = seconds;
-		}
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction {
 	}
 
@@ -439,7 +429,6 @@ namespace UnityEngine {
 		internal readonly MonoBehaviour owner;
 		private readonly IEnumerator routine;
 		internal object waitFor;
-		internal float resumeAt;
 		internal bool finished;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
@@ -453,9 +442,6 @@ namespace UnityEngine {
 			}
 			if (endOfFrame) {
 				return false;
-			}
-			if (waitFor is WaitForSeconds) {
-				return Time.time >= resumeAt;
 			}
 			if (waitFor is Coroutine) {
 				return ((Coroutine) waitFor).finished;
@@ -483,9 +469,6 @@ namespace UnityEngine {
 				return;
 			}
 			waitFor = routine.Current;
-			if (waitFor is WaitForSeconds) {
-				resumeAt = Time.time + ((WaitForSeconds) waitFor).seconds;
-			}
 		}
 	}
 
@@ -498,7 +481,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 
 		public RequireComponent(Type requiredComponent) {
 			m_Type0 = requiredComponent;

@@ -13,7 +13,7 @@ using System.Text;
 using System.Threading;
 
 namespace UnityEngine {
-	public class AndroidJavaObject : IDisposable {
+	public class AndroidJavaObject {
 		private static readonly Dictionary<string, Dictionary<string, object>> statics = new Dictionary<string, Dictionary<string, object>>();
 		private readonly string className;
 
@@ -58,9 +58,6 @@ namespace UnityEngine {
 				}
 				fields[fieldName] = val;
 			}
-		}
-
-		public void Dispose() {
 		}
 	}
 

@@ -1,15 +1,10 @@
 // Part of the plain stand-in of the Unity engine (UnityEngine) that runs the game's scripts under Mono:
 // Transform, with parent/children and world/local position, rotation and scale.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space {
-		World, Self
-	}
-
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		public Vector3 localPosition = Vector3.zero;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
@@ -40,10 +35,6 @@ namespace UnityEngine {
 
 		internal List<Transform> Children() {
 			return new List<Transform>(children);
-		}
-
-		public IEnumerator GetEnumerator() {
-			return Children().GetEnumerator();
 		}
 
 		public void SetParent(Transform newParent, bool worldPositionStays) {
@@ -165,20 +156,11 @@ namespace UnityEngine {
 		}
 
 		public void Rotate(Vector3 eulerAngles) {
-			Rotate(eulerAngles, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo) {
-			Quaternion delta = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) {
-				localRotation = localRotation * delta;
-			} else {
-				rotation = delta * rotation;
-			}
+			localRotation = localRotation * Quaternion.Euler(eulerAngles);
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) {
-			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
