@@ -27,11 +27,10 @@ namespace UnityEngine {
 		private float position, mark;
 		public AudioClip clip { get; set; }
 		public bool mute { get; set; }
-		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float pitch { get; set; } = 1f;
 
-		// Moves the play time on; at the clip's end it loops or stops, back at 0.
+		// Moves the play time on; at the clip's end it stops, back at 0.
 		private void Advance() {
 			float now = Time.realtimeSinceStartup;
 			if (playing && !paused) {
@@ -40,12 +39,8 @@ namespace UnityEngine {
 			mark = now;
 			float length = clip != null ? clip.length : 0f;
 			if (playing && position >= length) {
-				if (loop && length > 0f) {
-					position %= length;
-				} else {
-					playing = paused = false;
-					position = 0f;
-				}
+				playing = paused = false;
+				position = 0f;
 			}
 		}
 

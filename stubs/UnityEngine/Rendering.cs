@@ -13,7 +13,7 @@ namespace UnityEngine {
 	public enum FontStyle { Normal }
 	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 	public enum RenderTextureFormat { ARGB32 = 0 }
-	public enum EventType { Repaint = 7, repaint = 7 }
+	public enum EventType { repaint = 7 }
 
 	public sealed class Camera : Behaviour {
 		private float fixedAspect = -1f;
@@ -397,10 +397,6 @@ namespace UnityEngine {
 			Set("o:", propertyName, offset);
 		}
 
-		public Vector2 GetTextureScale(string propertyName) {
-			return Get("s:", propertyName, Vector2.one);
-		}
-
 		public void SetTextureScale(string propertyName, Vector2 scale) {
 			Set("s:", propertyName, scale);
 		}
@@ -421,7 +417,7 @@ namespace UnityEngine {
 		}
 
 		public Vector2 mainTextureScale {
-			get { return GetTextureScale("_MainTex"); }
+			get { return Get("s:", "_MainTex", Vector2.one); }
 			set { SetTextureScale("_MainTex", value); }
 		}
 
@@ -764,7 +760,7 @@ namespace UnityEngine {
 	}
 
 	public sealed class Event {
-		public static Event current { get; set; } = new Event(EventType.Repaint);
+		public static Event current { get; set; } = new Event(EventType.repaint);
 		public EventType type { get; set; }
 
 		public Event(EventType type) {
@@ -772,8 +768,8 @@ namespace UnityEngine {
 		}
 	}
 
-	// No particles; the play state and time follow Time.time. Playing starts (playOnAwake) the first time
-	// the state is read on an active object.
+	// No particles; the play state and time follow Time.time. Playing starts the first time the state is
+	// read on an active object.
 	public sealed class ParticleSystem : Component {
 		[NonSerialized]
 		private bool begun, playing, paused;
@@ -782,7 +778,6 @@ namespace UnityEngine {
 		public float duration { get; set; } = 5f;
 		public float emissionRate { get; set; } = 10f;
 		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
 
 		// Playing starts again when the object is activated, as with Unity's play on awake.
 		internal void Reactivate() {
@@ -793,7 +788,7 @@ namespace UnityEngine {
 		private void Advance() {
 			if (!begun && gameObject != null && gameObject.activeInHierarchy) {
 				begun = true;
-				playing = playOnAwake;
+				playing = true;
 				mark = Time.time;
 			}
 			if (playing && !paused) {
