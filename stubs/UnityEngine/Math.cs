@@ -49,7 +49,6 @@ namespace UnityEngine {
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -162,19 +161,7 @@ namespace UnityEngine {
 			this.w = w;
 		}
 
-		public override bool Equals(object other) {
-			if (!(other is Vector4)) {
-				return false;
-			}
-			Vector4 v = (Vector4)other;
-			return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
-		}
-
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		public override string ToString() {
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
-		}
 	}
 
 	// Rotations follow the usual unit quaternion algebra; Unity's left-handed axes make a positive
@@ -235,9 +222,6 @@ namespace UnityEngine {
 					ez = 0;
 				}
 				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-			}
-			set {
-				this = Euler(value);
 			}
 		}
 
@@ -347,20 +331,6 @@ namespace UnityEngine {
 				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
-		}
-
-		public override bool Equals(object other) {
-			if (!(other is Quaternion)) {
-				return false;
-			}
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		public override string ToString() {
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
 		}
 	}
 
@@ -608,30 +578,18 @@ namespace UnityEngine {
 
 		public float xMin {
 			get { return x; }
-			set {
-				float max = xMax;
-				x = value;
-				width = max - x;
-			}
 		}
 
 		public float yMin {
 			get { return y; }
-			set {
-				float max = yMax;
-				y = value;
-				height = max - y;
-			}
 		}
 
 		public float xMax {
 			get { return x + width; }
-			set { width = value - x; }
 		}
 
 		public float yMax {
 			get { return y + height; }
-			set { height = value - y; }
 		}
 
 		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
@@ -663,17 +621,14 @@ namespace UnityEngine {
 
 		public Vector3 size {
 			get { return extents * 2f; }
-			set { extents = value * 0.5f; }
 		}
 
 		public Vector3 min {
 			get { return center - extents; }
-			set { SetMinMax(value, max); }
 		}
 
 		public Vector3 max {
 			get { return center + extents; }
-			set { SetMinMax(min, value); }
 		}
 
 		public void SetMinMax(Vector3 min, Vector3 max) {
@@ -694,17 +649,6 @@ namespace UnityEngine {
 			Vector3 lo = min, hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
-
-		public override bool Equals(object other) {
-			if (!(other is Bounds)) {
-				return false;
-			}
-			Bounds b = (Bounds)other;
-			return center.Equals(b.center) && extents.Equals(b.extents);
-		}
-
-		public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
-		public override string ToString() => "Center: " + center + ", Extents: " + extents;
 	}
 
 	[Serializable]
@@ -719,8 +663,6 @@ namespace UnityEngine {
 
 		public Vector3 origin => m_Origin;
 		public Vector3 direction => m_Direction;
-
-		public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
 	}
 
 	[Serializable]
@@ -728,8 +670,6 @@ namespace UnityEngine {
 		public int width;
 		public int height;
 		public int refreshRate;
-
-		public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
 	}
 
 	public struct Mathf {
