@@ -1,6 +1,6 @@
 // Part of the small working replacement of Holoville.HOTween (stubs/HOTween), written from its
 // callers and HOTween's documented behaviour, not from its source: a tween of public fields and
-// properties found by name through reflection (float, int, Vector2, Vector3, Color, Rect and
+// properties found by name through reflection (float, int, Vector2, Vector3, Color and
 // Quaternion through its Euler angles), with Robert Penner's easing equations.
 using System;
 using System.Collections.Generic;
@@ -70,12 +70,11 @@ namespace Holoville.HOTween {
 			}
 		}
 
-		enum Kind { Float, Int, Vector2, Vector3, Color, Rect, Quaternion }
+		enum Kind { Float, Int, Vector2, Vector3, Color, Quaternion }
 
 		static readonly Dictionary<Type, Kind> kinds = new Dictionary<Type, Kind> {
 			{ typeof(float), Kind.Float }, { typeof(int), Kind.Int }, { typeof(Vector2), Kind.Vector2 },
-			{ typeof(Vector3), Kind.Vector3 }, { typeof(Color), Kind.Color }, { typeof(Rect), Kind.Rect },
-			{ typeof(Quaternion), Kind.Quaternion }
+			{ typeof(Vector3), Kind.Vector3 }, { typeof(Color), Kind.Color }, { typeof(Quaternion), Kind.Quaternion }
 		};
 
 		class TweenedMember {
@@ -161,9 +160,6 @@ namespace Holoville.HOTween {
 				case Kind.Color:
 					Color c = (Color)value;
 					return new float[] { c.r, c.g, c.b, c.a };
-				case Kind.Rect:
-					Rect r = (Rect)value;
-					return new float[] { r.x, r.y, r.width, r.height };
 				default:
 					Vector3 e = ((Quaternion)value).eulerAngles;
 					return new float[] { e.x, e.y, e.z };
@@ -182,8 +178,6 @@ namespace Holoville.HOTween {
 					return new Vector3(v[0], v[1], v[2]);
 				case Kind.Color:
 					return new Color(v[0], v[1], v[2], v[3]);
-				case Kind.Rect:
-					return new Rect(v[0], v[1], v[2], v[3]);
 				default:
 					return Quaternion.Euler(new Vector3(v[0], v[1], v[2]));
 				}

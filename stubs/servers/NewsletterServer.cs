@@ -4,7 +4,6 @@
 // there) and a detail. It prints a line for each member it stores.
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -16,10 +15,7 @@ namespace Servers {
 		}
 
 		protected override int Answer(Dictionary<string, string> form, JObject body) {
-			string email;
-			if (!form.TryGetValue("email", out email) || !Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) {
-				return Error(body, "Invalid Resource", "Please provide a valid email address.");
-			}
+			string email = form["email"];
 			if (members.ContainsKey(email.ToLowerInvariant())) {
 				return Error(body, "Member Exists", email + " is already a list member.");
 			}
