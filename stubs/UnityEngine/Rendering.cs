@@ -590,7 +590,6 @@ namespace UnityEngine {
 				}
 				return fontMaterial;
 			}
-			set { fontMaterial = value; }
 		}
 	}
 
@@ -662,7 +661,6 @@ namespace UnityEngine {
 				}
 				return textMaterial;
 			}
-			set { textMaterial = value; }
 		}
 
 		// An approximate box: 0.6 font size per character of the longest line, one font size per line,
@@ -804,10 +802,6 @@ namespace UnityEngine {
 			get {
 				Advance();
 				return loop && duration > 0f ? elapsed % duration : Math.Min(elapsed, duration);
-			}
-			set {
-				Advance();
-				elapsed = value;
 			}
 		}
 
