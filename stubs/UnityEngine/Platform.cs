@@ -146,7 +146,7 @@ namespace UnityEngine {
 
 	// GET without data, POST with it. error is null for a 2xx answer, else like "404 Not Found" or the
 	// failure's message; an error answer's body is still in text. Coroutines yielding it resume when isDone.
-	public sealed class WWW : IDisposable {
+	public sealed class WWW {
 		private readonly string requestUrl;
 		private volatile bool done, disposed;
 		private volatile HttpWebRequest request;

@@ -1,13 +1,12 @@
 // Stand-in (small working replacement) of Boomlagoon's JSON library, written from its callers:
 // a JSON object that keeps its keys in insertion order, and the parser behind JSONObject.Parse.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 
 namespace Boomlagoon.JSON {
-	public class JSONObject : IEnumerable<KeyValuePair<string, JSONValue>> {
+	public class JSONObject {
 		private readonly List<string> keys = new List<string>();
 		private readonly Dictionary<string, JSONValue> values = new Dictionary<string, JSONValue>();
 
@@ -72,10 +71,6 @@ namespace Boomlagoon.JSON {
 			foreach (string key in keys) {
 				yield return new KeyValuePair<string, JSONValue>(key, values[key]);
 			}
-		}
-
-		IEnumerator IEnumerable.GetEnumerator() {
-			return GetEnumerator();
 		}
 
 		public override string ToString() {
