@@ -16,9 +16,9 @@ public class ButtonEmphasizer : MonoBehaviour {
 	}
 
 	void OnDown (AbstractButton sender, Vector2 position) {
-		// Scales from the current scale, so repeated downs without an up keep growing; OnUp goes
-		// back to the scale saved in Awake.
-		transform.localScale = transform.localScale * factor;
+		// Scales from the scale saved in Awake, so repeated downs without an up don't keep growing;
+		// OnUp goes back to that scale.
+		transform.localScale = originalScale * factor;
 	}
 	void OnUp (AbstractButton sender, Vector2 position) {
 		transform.localScale = originalScale;

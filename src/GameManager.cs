@@ -97,6 +97,7 @@ public class GameManager : MonoBehaviour {
 	private RenderTexture captureTexture;
 	private RenderTexture blurredTexture;
 	private Texture2D savedBlurredTexture;
+	private Material pauseMapMaterial;
 	#endregion
 
 	#region Unity callbacks
@@ -825,8 +826,10 @@ public class GameManager : MonoBehaviour {
 		if (Event.current.type == EventType.repaint
 			&& PauseScreenDisplayed && captureTexture != null) {
 			
-			Graphics.DrawTexture(pauseMapRect, captureTexture,
-				new Material(Shader.Find("Unlit/Texture")));
+			if (pauseMapMaterial == null) {
+				pauseMapMaterial = new Material(Shader.Find("Unlit/Texture"));
+			}
+			Graphics.DrawTexture(pauseMapRect, captureTexture, pauseMapMaterial);
 		}
 	}
 	

@@ -89,6 +89,7 @@ public class KeyboardNavManager : MonoBehaviour {
 			Destroy(gameObject);
 			return;
 		}
+		singleInstance = this;
 
 		maps = new Dictionary<string, KeyboardNavMap>();
 		activeMap = null;

@@ -28,13 +28,14 @@ public class LevelObjectiveScreen : Activable
 			layerIndex = LayerMask.NameToLayer("Dialogs");
 		}
 		// While the overlay is up, only buttons on the Dialogs layer take input. The completion
-		// callback restores all layers.
+		// callback, or the early return below, restores all layers.
 		AbstractButton.activeButtonLayers = (LayerMask)(1 << layerIndex);
 
 		GameManager g = FindObjectOfType<GameManager>();
 		LevelObjective objective = g.LevelMainObjective;
 		// Levels without a main objective skip the overlay entirely.
 		if (objective == null) {
+			AbstractButton.activeButtonLayers = (LayerMask)unchecked((int)0xffffffff);
 			Destroy(gameObject);
 			return;
 		}

@@ -230,7 +230,7 @@ public class SubmarineController : MonoBehaviour {
 					float interpolSpeed;
 					// Easing is slow when centring or reversing and faster (0.1) when pushing
 					// further the same way.
-					if(this.Direction == 0 || (this.Direction >= 0 && this.currentDirectionSpeed <= 0) || (this.Direction <= 0 && this.currentDirectionSpeed >= 0)) {
+					if(this.Direction == 0 || (this.Direction >= 0 && this.currentDirectionSpeed >= 0) || (this.Direction <= 0 && this.currentDirectionSpeed <= 0)) {
 						interpolSpeed = 0.025f;
 					} else {
 						interpolSpeed = 0.1f;

@@ -119,4 +119,8 @@ public class TextShadow : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy() {
+		Destroy(duplicatedObject);
+	}
+
 }

@@ -41,16 +41,16 @@ public class Torpedo : DamageGenerator, IObjectPoolable, IPoolableObjectComponen
 				.Ease(EaseType.EaseInCubic)
 				.AutoKill(false);
 			tweener = HOTween.To(this, 3, parms);
-			if (!SoundManager.FxMuted && launchSound != null) {
-				SubmarineController submarine = FindObjectOfType(typeof(SubmarineController)) as SubmarineController;
-				if (submarine != null) {
-					// The launch sound plays at the submarine so it is heard near the listener.
-					AudioSource.PlayClipAtPoint(launchSound, submarine.transform.position);
-				}
-			}
 		}
 		else {
 			tweener.Restart();
+		}
+		if (!SoundManager.FxMuted && launchSound != null) {
+			SubmarineController submarine = FindObjectOfType(typeof(SubmarineController)) as SubmarineController;
+			if (submarine != null) {
+				// The launch sound plays at the submarine so it is heard near the listener.
+				AudioSource.PlayClipAtPoint(launchSound, submarine.transform.position);
+			}
 		}
 
 	}

@@ -31,7 +31,7 @@ public class TorpedoLauncher : Activable { // Base type should be PostponingActi
 	void OnCollisionExit2D(Collision2D coll) {
 		// Keep stopping on contact extention
 		CancelInvoke();
-		Invoke("RestartMovement", 3);		
+		Invoke("RestartMovement", stopDelay);		
 	}
 
 	void RestartMovement() {

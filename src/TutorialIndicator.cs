@@ -36,7 +36,7 @@ public class TutorialIndicator : Activable {
 			rotation = 45;
 			break;
 		}
-		transform.localRotation = Quaternion.Euler(0, 0, rotation);
+		arrow.localRotation = Quaternion.Euler(0, 0, rotation);
 	}
 
 	public override void SetActive (bool active) {

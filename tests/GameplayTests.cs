@@ -46,7 +46,10 @@ public class GameplayTests : GameTest {
 			Input.SetTouches(new Touch { fingerId = 1, position = grip + new Vector2(100f, 100f), phase = TouchPhase.Moved });
 			Frames(1);
 		}
-		Frames(120);
+		// Turning on the same way eases in fast: well on its way within half a second.
+		Frames(30);
+		Assert.True(sub.transform.eulerAngles.z > 20f);
+		Frames(90);
 		Assert.InRange(sub.transform.eulerAngles.z, 20f, 60f);
 		Assert.True(sub.transform.position.x > 100f && sub.transform.position.y > 100f);
 		Assert.Equal(1f, controller.engineAudioSource.pitch, 3);
@@ -270,6 +273,7 @@ public class GameplayTests : GameTest {
 		GameObject sub = Submarine(Vector3.zero);
 		sub.SetActive(true);
 		GameObject arrow = Place("Arrow", typeof(TutorialIndicator));
+		arrow.GetComponent<TutorialIndicator>().arrow = arrow.transform;
 		arrow.SetActive(true);
 		GameObject screen = Place("ObjectiveScreen", typeof(LevelObjectiveScreen), typeof(BasicActivator));
 		screen.layer = LayerMask.NameToLayer("Dialogs");

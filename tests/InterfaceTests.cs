@@ -89,7 +89,11 @@ public class InterfaceTests : GameTest {
 
 		Tap(PauseButton());
 		float time = Time.time;
+		Frames(1);
+		// Repainting the pause screen makes no new object.
+		int made = new Object().GetInstanceID();
 		Frames(10);
+		Assert.Equal(made + 1, new Object().GetInstanceID());
 		Assert.Equal(time, Time.time);
 		Assert.True(GameManager.PauseScreenDisplayed);
 		Assert.True(fx.mute);
@@ -414,15 +418,17 @@ public class InterfaceTests : GameTest {
 		indicator.sonarButton = sonar.GetComponent<AbstractButton>();
 		indicator.controlsDisplayManager = controls;
 		indicator.pointsToward = TextAnchor.LowerRight;
+		indicator.arrow = Child(hint, "Arrow").transform;
 		hint.SetActive(true);
 		Frames(1);
 		Assert.False(bar.activeSelf);
 		Assert.True(sonar.activeSelf);
-		// Hidden until an activator shows it, pointing down right.
+		// Hidden until an activator shows it, its arrow pointing down right.
 		Assert.False(hint.activeSelf);
 		indicator.SetActive(true);
 		Assert.True(hint.activeSelf);
-		Assert.Equal(315f, hint.transform.eulerAngles.z, 3);
+		Assert.Equal(315f, indicator.arrow.eulerAngles.z, 3);
+		Assert.Equal(0f, hint.transform.eulerAngles.z, 3);
 
 		Tap(ScreenPoint(sonar));
 		Assert.True(bar.activeSelf);
