@@ -80,6 +80,7 @@ public class LibraryTests : GameTest {
 
 		GameObject stars = Localized("Stars", typeof(GUIText), "stars", "unlock_stars", 2, "> {0}");
 		GameObject credits = Localized("Credits", typeof(TextMesh), null, "credits1", 0);
+		GameObject pro = Localized("Pro", typeof(TMPro.TextMeshPro), null, "credits1", 0);
 		GameObject custom = Localized("Custom", typeof(Text), "custom", "world01", 0);
 		L10n.SetCustomText("custom", "Abysse");
 		L10nSwitcher fr = Switcher("fr"), english = Switcher("default");
@@ -87,6 +88,7 @@ public class LibraryTests : GameTest {
 
 		Assert.Equal("> Gagnez encore 2 étoiles dans le monde précédent pour débloquer", stars.GetComponent<GUIText>().text);
 		Assert.Equal("A game by the studio team", credits.GetComponent<TextMesh>().text);
+		Assert.Equal("A game by the studio team", pro.GetComponent<TMPro.TextMeshPro>().text);
 		Assert.Equal(Color.green, fr.GetComponent<Text>().color);
 
 		english.SwitchToTargetLanguage();
@@ -260,6 +262,7 @@ public class LibraryTests : GameTest {
 
 			EngineHost.Reset();
 			SetStatic(typeof(Prefs), "_singleInstance", null);
+			Prefs.Flush();
 			Assert.Equal(StructuredPrefsType.Group, Prefs.Type("player"));
 			Assert.False(Prefs.GetBool("sound", true));
 			Assert.Equal(0.25f, Prefs.GetFloat("volume"));
@@ -292,9 +295,11 @@ public class LibraryTests : GameTest {
 		Assert.Equal("<b>Bold</b> and <color=\"red\"><size=\"12\"><i>red</i></size></color>",
 			StringTools.ConvertHTMLToUnityFormat("<strong>Bold</strong> and <font color=\"red\" size=\"12\" face=\"x\"><em>red</em></font><em></em>"));
 		Assert.Equal("Press <i>Start</i>", StringTools.ConvertHTMLToUnityFormat("Press <EM>Start</EM>"));
+		Assert.Equal("<size=\"9\">Big</size> and plain", StringTools.ConvertHTMLToUnityFormat("<FONT SIZE=\"9\">Big</FONT> and <font>plain</font>"));
 		Assert.Equal("one two\nthree\nfour five", StringTools.SplitInLines("one two three\nfour five", 8));
 		Assert.Equal("fr", StringTools.SystemToISOLanguage(SystemLanguage.French));
-		Assert.Equal("jp", StringTools.SystemToISOLanguage(SystemLanguage.Japanese));
+		Assert.Equal("ja", StringTools.SystemToISOLanguage(SystemLanguage.Japanese));
+		Assert.Equal("bg", StringTools.SystemToISOLanguage(SystemLanguage.Bulgarian));
 		Assert.Equal("x", StringTools.SystemToISOLanguage(SystemLanguage.Unknown, "x"));
 		Assert.Equal(7.0, JSONObject.Parse(StringTools.CleanupJSONComments("{/* a */\"a\": /* b\n*/ 7}")).GetNumber("a"));
 		Assert.Equal("cba", StringTools.ReverseString("abc"));
@@ -324,6 +329,17 @@ public class LibraryTests : GameTest {
 		List<string> names = new List<string> { "a", null, "b" };
 		ArrayTools.Shuffle(names);
 		Assert.Equal(2, names.CountNonNullValues());
+		// Each order of three comes out about as often, from an array and from a list.
+		int[] orders = new int[12];
+		for (int i = 0; i < 30000; i++) {
+			int[] a = { 0, 1, 2 };
+			List<int> l = new List<int>(a);
+			ArrayTools.Shuffle(a);
+			ArrayTools.Shuffle(l);
+			orders[a[0] * 2 + (a[1] > a[2] ? 1 : 0)]++;
+			orders[6 + l[0] * 2 + (l[1] > l[2] ? 1 : 0)]++;
+		}
+		Assert.All(orders, n => Assert.InRange(n, 4700, 5300));
 		Dictionary<string, int> stars = new Dictionary<string, int> { { "M1T1", 3 }, { "M1T2", 1 } };
 		Assert.Equal(new[] { "M1T1", "M1T2" }, stars.KeysToArray());
 		Assert.Equal(new[] { 3, 1 }, stars.ValuesToArray());
@@ -533,5 +549,12 @@ public class LibraryTests : GameTest {
 		Assert.True(pointer.IsCurrentRaycastResult<Renderer>());
 		Assert.False(pointer.IsCurrentRaycastResult<Camera>());
 		Assert.Same(a.GetComponent<MeshRenderer>(), pointer.CurrentRaycastResultAs<MeshRenderer>());
+	}
+}
+
+namespace TMPro {
+	// TextMesh Pro's text component, which comes in its own assembly.
+	public class TextMeshPro : UnityEngine.MonoBehaviour {
+		public string text { get; set; }
 	}
 }

@@ -14,7 +14,7 @@ namespace MiteRa.CommonTools {
 	        while (n > 1) 
 	        {
 	            n--;
-	            int k = UnityEngine.Random.Range(0,1000000)%array.Length;
+	            int k = UnityEngine.Random.Range(0,n+1);
 	            T value = array[k];
 	            array[k] = array[n];
 	            array[n] = value;
@@ -30,7 +30,7 @@ namespace MiteRa.CommonTools {
             while (n > 1)
             {
                 n--;
-	            int k = UnityEngine.Random.Range(0,1000000)%list.Count;
+	            int k = UnityEngine.Random.Range(0,n+1);
                 T value = list[k];
                 list[k] = list[n];
                 list[n] = value;

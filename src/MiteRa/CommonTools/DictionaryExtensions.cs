@@ -45,7 +45,7 @@ namespace MiteRa.CommonTools {
             // is returned.
             foreach(KeyValuePair<T, V> entry in dict)
             {
-                if (entry.Value.Equals(value))
+                if (EqualityComparer<V>.Default.Equals(entry.Value, value))
                     return entry.Key;
             }
             // Callers cannot tell a missing value from one stored under the default key.

@@ -281,7 +281,7 @@ namespace MiteRa.CommonTools
             /// </summary>
             public bool Equals(DynamicEnumValue other)
             {
-                return other.typeKey == this.typeKey && other.value == this.value;
+                return other != null && other.typeKey == this.typeKey && other.value == this.value;
             }
 
             public sealed override int GetHashCode()

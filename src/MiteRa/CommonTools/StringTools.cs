@@ -14,8 +14,8 @@ namespace MiteRa.CommonTools
 		/// attributes and group 3 the inner text.
 		/// </summary>
 		private static Regex regex = new Regex(@"<(font|strong|em)(\s[^>]+)?>(.*?)</\1>", RegexOptions.IgnoreCase);
-		private static Regex colorRegex = new Regex(@"color=""([^""]+)""");
-		private static Regex sizeRegex = new Regex(@"size=""([^""]+)""");
+		private static Regex colorRegex = new Regex(@"color=""([^""]+)""", RegexOptions.IgnoreCase);
+		private static Regex sizeRegex = new Regex(@"size=""([^""]+)""", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// This function converts HTML tags to Unity specific tags
@@ -49,7 +49,7 @@ namespace MiteRa.CommonTools
                             value = Regex.Replace(value, pattern, String.Format("<$1{0}>", newTag), RegexOptions.IgnoreCase); ;
                             break;
                         case "font":
-                            Match colorMatch = colorRegex.Match(match.Groups[2].Captures[0].Value);
+                            Match colorMatch = colorRegex.Match(match.Groups[2].Value);
                             String tagStart = string.Empty;
                             String tagEnd = string.Empty;
 
@@ -61,7 +61,7 @@ namespace MiteRa.CommonTools
                                 tagEnd = "</color>" + tagEnd;
                             }
 
-                            colorMatch = sizeRegex.Match(match.Groups[2].Captures[0].Value);
+                            colorMatch = sizeRegex.Match(match.Groups[2].Value);
                             if (colorMatch.Success)
                             {
                                 tagStart += String.Format("<size=\"{0}\">", colorMatch.Groups[1].Captures[0].Value);
@@ -139,7 +139,7 @@ namespace MiteRa.CommonTools
 			case SystemLanguage.Basque:
 				return "eu";
 			case SystemLanguage.Bulgarian:
-				return "bu";
+				return "bg";
 			case SystemLanguage.Chinese:
 				return "zh";
 			case SystemLanguage.Czech:
@@ -159,7 +159,7 @@ namespace MiteRa.CommonTools
 			case SystemLanguage.Indonesian:
 				return "id";
 			case SystemLanguage.Japanese:
-				return "jp";
+				return "ja";
 			case SystemLanguage.Latvian:
 				return "lv";
 			case SystemLanguage.Lithuanian:

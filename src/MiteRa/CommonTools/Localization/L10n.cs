@@ -80,7 +80,7 @@ namespace MiteRa.CommonTools.Localization
             {
                 _acceptedLanguages = new List<string> ();
 
-                var configFile = Resources.Load<TextAsset> ("L10n-config.json");
+                var configFile = Resources.Load<TextAsset> ("L10n-config");
                 if (configFile != null)
                 {
                     var config = JSONObject.Parse (configFile.text);

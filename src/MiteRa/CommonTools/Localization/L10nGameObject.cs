@@ -33,6 +33,15 @@ namespace MiteRa.CommonTools.Localization
             if (! externalTypes.ContainsKey (type))
             {
                 externalTypes [type] = Type.GetType (type, false);
+                // An unqualified name is only searched in this assembly, and TextMesh Pro comes in
+                // its own, so the loaded assemblies are searched too.
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies ())
+                {
+                    if (externalTypes [type] == null)
+                    {
+                        externalTypes [type] = assembly.GetType (type, false);
+                    }
+                }
             }
 			
             return externalTypes [type];

@@ -95,8 +95,8 @@ namespace MiteRa.CommonTools.StructuredPrefs
 		{
 			// Always serializes the whole root, never just the current group, so a save from a
 			// nested group still writes everything.
-			if (alwaysSave || force) {
-				// Throws if nothing has loaded the root yet, because _prefsJSON is still null.
+			// Before anything has loaded the root the stored text is unchanged, so nothing is written.
+			if ((alwaysSave || force) && _prefsJSON != null) {
 				PrefsString = _prefsJSON.ToString ();
 			}
 		}
@@ -104,16 +104,19 @@ namespace MiteRa.CommonTools.StructuredPrefs
 		// Empties the current group
 		protected void _DeleteAll ()
 		{
-			// Clearing an array or a nested object does not save; only the root case also deletes
-			// the stored entry.
+			// Clearing an array or a nested object saves; only the root case deletes the stored
+			// entry instead.
 			if (currentGroupIsArray) {
 				prefsJSONArray.Clear ();
+				Save ();
 			} else {
 				prefsJSONObject.Clear ();
 				// Only the root deletes the storage key, so an emptied root leaves no stored entry
 				// behind.
 				if (_CurrentGroupIsRoot)
 					DeletePrefsKey ();
+				else
+					Save ();
 			}
 		}
 
