@@ -55,6 +55,18 @@ public class FormTests : GameTest {
 			Submit(form);
 			Assert.NotNull(L10n.GetText("txt-newsletter-member_exists"));
 			Assert.Equal(new[] { "success", "error: " + L10n.GetText("txt-newsletter-member_exists") }, answers);
+
+			// A request sent again before the first has answered replaces it: only the newer is answered.
+			answers.Clear();
+			form.Submit();
+			form.GetComponent<InputField>().text = "pilot@example.com";
+			Submit(form);
+			for (int i = 0; i < 100; i++) {
+				Frames(1);
+				Thread.Sleep(5);
+			}
+			Assert.Equal(new[] { "success" }, answers);
+			Assert.DoesNotContain(EngineHost.Log, line => line.Contains("Exception"));
 		}
 	}
 

@@ -135,6 +135,21 @@ public class LibraryTests : GameTest {
 		button.enabled = false;
 		button.SimulateClick();
 		Assert.Equal(new[] { "Clicked" }, events);
+
+		// A renderer-only button seen through a perspective camera (one unit a pixel at its depth) is
+		// touched and dragged in its own plane.
+		Camera eye = new GameObject("Eye").AddComponent<Camera>();
+		eye.fieldOfView = 90f;
+		GameObject shown = Place("Shown", typeof(MeshRenderer), typeof(AbstractButton));
+		shown.transform.position = new Vector3(0f, 0f, 384f);
+		shown.transform.localScale = new Vector3(100f, 100f, 1f);
+		shown.GetComponent<AbstractButton>().referenceCamera = eye;
+		shown.GetComponent<AbstractButton>().draggable = true;
+		shown.SetActive(true);
+		events = LibraryRulesTests.Record(shown.GetComponent<AbstractButton>());
+		LibraryRulesTests.Touches(TouchPhase.Began, 512f, TouchPhase.Moved, 562f, TouchPhase.Moved, 612f, TouchPhase.Ended, 612f);
+		Assert.Contains("InputDown", events);
+		Assert.InRange(shown.transform.position.x, 99f, 101f);
 	}
 
 	[Fact]
@@ -231,6 +246,16 @@ public class LibraryTests : GameTest {
 		Assert.Equal(new Vector3(2f, 2f, 2f), sprite.transform.localScale);
 		// The anchor's offset keeps its minimum ratio of 1: 100 x 50 screen pixels from the corner.
 		Assert.Equal(new Vector3(312f, 284f, 3f), go.transform.position);
+
+		// With a camera of its own, a kept offset is measured on that camera's screen.
+		anchor.referenceCamera = new GameObject("Other").AddComponent<Camera>();
+		anchor.referenceCamera.transform.position = new Vector3(1000f, 0f, -10f);
+		anchor.referenceCamera.orthographic = true;
+		Frames(1);
+		Vector3 placed = go.transform.position;
+		anchor.SetAnchor(TextAnchor.LowerLeft, true);
+		Frames(1);
+		Assert.Equal(placed, go.transform.position);
 	}
 
 	[Fact]
@@ -375,8 +400,9 @@ public class LibraryTests : GameTest {
 
 	[Fact]
 	public void Job32_AnalyticsGoThroughTheAndroidBridgeAndRatingThroughTheDummyOrAndroidOne() {
-		// Analytics always use the Android bridge, which talks to the device stand-in; rating uses
+		// Analytics on Android use the Android bridge, which talks to the device stand-in; rating uses
 		// the dummy one in this non-Android build.
+		Application.platform = RuntimePlatform.Android;
 		string printed = Printed(() => {
 			Boot("Splash");
 			GoogleAnalytics.SendEventWithNumericValue("game_event", "level_completed", "M1T1", 1200);
@@ -386,6 +412,10 @@ public class LibraryTests : GameTest {
 		Assert.Contains("AndroidJavaObject com.mitera.tracking.GoogleAnalytics.Init(UA-00000000-0)", printed);
 		Assert.Contains("AndroidJavaObject com.mitera.tracking.GoogleAnalytics.SendEventWithNumericValue(game_event, level_completed, M1T1, 1200)", printed);
 		Assert.Contains("AndroidJavaObject com.mitera.tracking.GoogleAnalytics.SetView(null, False)", printed);
+		// Elsewhere analytics go to the dummy bridge.
+		SetStatic(typeof(GoogleAnalytics), "_bridge", null);
+		Application.platform = RuntimePlatform.WindowsEditor;
+		Assert.Equal("", Printed(() => GoogleAnalytics.SendEvent("ui_event", "dialog_started")));
 		Assert.DoesNotContain("Appirater", printed);
 		AndroidJavaClass appirater = new AndroidJavaClass("com.mitera.appiraterlib.Appirater");
 		Assert.Equal(0, appirater.GetStatic<int>("SIG_EVENTS_UNTIL_PROMPT"));

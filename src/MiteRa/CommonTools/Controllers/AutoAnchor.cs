@@ -82,7 +82,7 @@ namespace MiteRa.CommonTools.Controllers
 			}
 			else
 			{
-				screenProjection = cam.ScreenToWorldPoint(screenOrangeContainer);
+				screenProjection = cam.ScreenToWorldPoint(new Vector3(screenOrangeContainer.x, screenOrangeContainer.y, cam.WorldToScreenPoint(transform.position).z));
 			}
 			// Keeps the object's depth; only x and y follow the anchor.
 			screenProjection.z = transform.position.z;
@@ -98,7 +98,7 @@ namespace MiteRa.CommonTools.Controllers
 			if (maintainRelativeOffset)
 			{
 				// We have to get the screen position again to re-evaluate the offset
-				Camera cam = Camera.main;
+				Camera cam = (referenceCamera != null) ? referenceCamera : Camera.main;
 				Vector2 currentdDelta;
 				if (isGUIElement)
 				{

@@ -408,10 +408,10 @@ namespace MiteRa.CommonTools.Controllers
 						}
 						else if (info.dragging)
 						{
-							// ScreenToWorldPoint uses the touch vector's z of 0, which on a
-							// perspective camera maps to the camera plane; dragLockZAxis keeps the
-							// object's own depth.
-							Vector3 worldPos = ReferenceCamera.ScreenToWorldPoint(touch.position - info.dragOffset);
+							// The touch is taken at the object's distance from the camera, so on a
+							// perspective camera it lands in the object's plane; dragLockZAxis keeps
+							// the object's own depth.
+							Vector3 worldPos = ReferenceCamera.ScreenToWorldPoint(new Vector3(touch.position.x - info.dragOffset.x, touch.position.y - info.dragOffset.y, ReferenceCamera.WorldToScreenPoint(transform.position).z));
 							if (dragLockXAxis)
 							{
 								worldPos.x = transform.position.x;
@@ -494,7 +494,7 @@ namespace MiteRa.CommonTools.Controllers
 			switch (mode)
 			{
 				case AbstractButton.Mode.Collider2D:
-					return GetComponent<Collider2D>().OverlapPoint(ReferenceCamera.ScreenToWorldPoint(position));
+					return GetComponent<Collider2D>().OverlapPoint(ReferenceCamera.ScreenToWorldPoint(new Vector3(position.x, position.y, ReferenceCamera.WorldToScreenPoint(transform.position).z)));
 				case AbstractButton.Mode.Collider:
 					RaycastHit hit;
 					// Hits beyond 1000 world units along the ray are not detected.
@@ -502,9 +502,10 @@ namespace MiteRa.CommonTools.Controllers
 				case AbstractButton.Mode.GUIElement:
 					return _guiElement.HitTest(position);
 				case AbstractButton.Mode.Renderer:
-					// Bounds test uses the touch at z 0 in world space; it suits orthographic
-					// cameras where depth is irrelevant.
-					return GetComponent<Renderer>().bounds.Contains(ReferenceCamera.ScreenToWorldPoint(position));
+					// Bounds test uses the touch at the renderer's distance from the camera, in
+					// its plane.
+					Bounds bounds = GetComponent<Renderer>().bounds;
+					return bounds.Contains(ReferenceCamera.ScreenToWorldPoint(new Vector3(position.x, position.y, ReferenceCamera.WorldToScreenPoint(bounds.center).z)));
 				default:
 					return false;
 			}
@@ -648,13 +649,12 @@ namespace MiteRa.CommonTools.Controllers
 				ResetCameraList();
 				registeredButtons.Sort(CompareButtonsByCameraAndPriority);
 			}
-			isUpdating = true;
-			// With no active layers nothing is processed, and isUpdating stays true, so later
-			// registrations keep queueing.
+			// With no active layers nothing is processed.
 			if (AbstractButton.activeButtonLayers == 0)
 			{
 				return;
 			}
+			isUpdating = true;
 
 			AbstractButton.CatchableInputEvents catchedEvents = AbstractButton.CatchableInputEvents.None;
 			// The event set is shared across all touches of the frame, so for example only one

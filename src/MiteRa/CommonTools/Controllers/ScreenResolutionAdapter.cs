@@ -59,12 +59,8 @@ namespace MiteRa.CommonTools.Controllers
 				originalTextFontSize = (GetComponent<GUIText>().fontSize == 0) ? 13 : GetComponent<GUIText>().fontSize;
 				originalTextPixelOffset = GetComponent<GUIText>().pixelOffset;
 			}
-			if (applyToTransform)
-			{
-				// When applyToTransform is off at Awake, the saved scale stays zero; turning it on
-				// later without calling this again shrinks the object to nothing.
-				originalLocalScale = transform.localScale;
-			}
+			// Saved even when applyToTransform is off, so it can be turned on later.
+			originalLocalScale = transform.localScale;
 			Update();
 		}
 	}

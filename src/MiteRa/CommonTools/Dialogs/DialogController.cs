@@ -98,6 +98,10 @@ namespace MiteRa.CommonTools.Dialogs
 			{
 				Destroy(this.rightGUITexture.gameObject);
 			}
+			if (this.backgroundGUITexture != null)
+			{
+				Destroy(this.backgroundGUITexture.texture);
+			}
 		}
 
 		public void ExitsSentenceAndGoNext(bool animated)
@@ -419,13 +423,14 @@ namespace MiteRa.CommonTools.Dialogs
 			{
 				go = new GameObject();
 			}
+			bool active = go.activeSelf;
 			// Awake needs the fields, so it is held back until the object is activated.
 			go.SetActive(false);
 			DialogController controller = go.AddComponent<DialogController>();
 			controller.dialogDatabase = Resources.Load<DialogDatabase>(dialogDatabase);
 			controller.characterDatabase = Resources.Load<CharacterDatabase>(characterDatabase);
 			controller.dialogKey = dialogKey;
-			go.SetActive(true);
+			go.SetActive(active);
 			return controller;
 		}
 	}

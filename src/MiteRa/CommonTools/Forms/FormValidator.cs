@@ -123,14 +123,20 @@ namespace MiteRa.CommonTools.Forms
         {
             // Only one request is tracked, so starting another replaces the reference to the
             // earlier one and AbortRequest can then only cancel the newest.
-            this.www = new WWW (url, bytes, headers);
+            var request = new WWW (url, bytes, headers);
+            this.www = request;
 
-            yield return this.www;
+            yield return request;
 
-            // Called for failures as well; error is non-null when the request failed.
-            this.HandleResponse (this.www.text, this.www.error, this.www.responseHeaders);
+            // A request replaced by a newer one or aborted is not handled.
+            if (this.www == request)
+            {
+                // Called for failures as well; error is non-null when the request failed.
+                this.HandleResponse (request.text, request.error, request.responseHeaders);
 
-            this.www = null;
+                this.www = null;
+            }
+            request.Dispose ();
         }
 
         /// <summary>

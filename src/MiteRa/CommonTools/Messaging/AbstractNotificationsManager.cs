@@ -134,6 +134,7 @@ namespace MiteRa.CommonTools.Messaging
 			yield return w;
 			
 			JSONObject json = JSONObject.Parse(w.text);
+			w.Dispose();
 			// Any reply other than a success flag leaves tokenSent false, so polling continues.
 			if (json != null && json.GetBoolean("success")) {
 				this.tokenSent = true;

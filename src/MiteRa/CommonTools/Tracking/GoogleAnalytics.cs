@@ -4,8 +4,8 @@ using MiteRa.CommonTools;
 namespace MiteRa.CommonTools.Tracking
 {
 	/// <summary>
-	/// Static front end for analytics. The bridge is created on first use and is always the Android
-	/// one.
+	/// Static front end for analytics. The bridge is created on first use: the Android one on
+	/// Android, the dummy one elsewhere.
 	/// </summary>
 	public class GoogleAnalytics
 	{
@@ -13,9 +13,8 @@ namespace MiteRa.CommonTools.Tracking
 		private static IGoogleAnalyticsBridge Bridge {
 			get {
 				if (_bridge == null) {
-					// Creating the bridge loads the Java class, so the first call must run where
-					// that class is available.
-					_bridge = new GoogleAnalyticsAndroidBridge();
+					// Creating the Android bridge loads the Java class, which only Android has.
+					_bridge = (Application.platform == RuntimePlatform.Android) ? (IGoogleAnalyticsBridge) new GoogleAnalyticsAndroidBridge() : new GoogleAnalyticsDummyBridge();
 				}
 				return _bridge;
 			}
