@@ -54,7 +54,7 @@ public class ArcPainter {
 
 		// GL.LINES takes vertex pairs, so each inner point is sent twice to end one segment and
 		// start the next.
-		for (int i = startAngle + 1 ; i < endAngle - 1 ; i++) {
+		for (int i = startAngle + 1 ; i < endAngle ; i++) {
 			newPos = circleVertices[((i) < 0) ? ((i) + 360) : ((i))];
 			float x = newPos.x * radius;
 			float y = newPos.y * radius;
@@ -63,7 +63,7 @@ public class ArcPainter {
 		}
 		
 		// An end angle of 360 reads the same point as 0.
-		newPos = circleVertices[((endAngle) == 360) ? (0) : ((endAngle))];
+		newPos = circleVertices[(endAngle + 360) % 360];
 		GL.Vertex3(newPos.x * radius, newPos.y * radius, 0);
 		
 		GL.End();
@@ -236,9 +236,9 @@ public class ArcPainter {
 
 		// draw outside of arc
 		int vIndice = 1;
-		// Fills rim vertices from startAngle up to endAngle - 1.
-		for (int movingIndice = startAngle ; movingIndice < endAngle ; movingIndice++) {
-			Vector2 newPos = circleVertices[((movingIndice) < 0) ? ((movingIndice) + 360) : ((movingIndice))];
+		// Fills rim vertices from startAngle up to endAngle.
+		for (int movingIndice = startAngle ; movingIndice <= endAngle ; movingIndice++) {
+			Vector2 newPos = circleVertices[(movingIndice + 360) % 360];
 			vertices[vIndice++] = new Vector3(newPos.x * radius, newPos.y * radius, 0);
 		}
 		

@@ -151,6 +151,7 @@ public class Flow : Activable
             Vector3 force = transform.TransformDirection(Vector3.right) * Strength;
             if (rigidBodys2D != null)
             {
+                rigidBodys2D.RemoveAll(destroyed => destroyed == null);
                 foreach (Rigidbody2D rb in rigidBodys2D)
                 {
                     rb.AddForce(force);
@@ -158,6 +159,7 @@ public class Flow : Activable
             }
             if (rigidBodys != null)
             {
+                rigidBodys.RemoveAll(destroyed => destroyed == null);
                 foreach (Rigidbody rb in rigidBodys)
                 {
                     rb.AddForce(force);

@@ -134,7 +134,7 @@ public class FollowPath : Activable
                 }
                 enabled = true;
             }
-            else
+            else if (enabled)
             {
                 enabled = false;
                 if (tweener != null)

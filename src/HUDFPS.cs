@@ -13,8 +13,8 @@ public class HUDFPS : MonoBehaviour {
 
 	private void Start () {
 		// The ring holds one slot per target frame, so the running sum covers about one second of
-		// frames at the target rate.
-		frameTimes = new float[Application.targetFrameRate];
+		// frames at the target rate (60 when no target is set, i.e. zero or negative).
+		frameTimes = new float[Application.targetFrameRate > 0 ? Application.targetFrameRate : 60];
 		for (int i = 0 ; i < frameTimes.Length ; ++i) frameTimes[i] = 0;
 		currentIndex = 0;
 		sum = 0;
@@ -45,13 +45,13 @@ public class HUDFPS : MonoBehaviour {
 
 			// Dividing by the ring length gives the mean frame time; e.g. a 60-slot sum of 1.2 s
 			// gives 0.02 s, shown as 50.00 fps.
-			float average = sum / Application.targetFrameRate;
+			float average = sum / frameTimes.Length;
 			float fps = 1f / average;
 			guiText.text = string.Format("{0:F2} fps", fps);
 
-			if (fps < Application.targetFrameRate / 5) guiText.material.color = Color.red;
-			else if (fps < Application.targetFrameRate / 2) guiText.material.color = new Color(1, 0.5f, 0);
-			else if (fps < Application.targetFrameRate / 1.5f) guiText.material.color = Color.yellow;
+			if (fps < frameTimes.Length / 5) guiText.material.color = Color.red;
+			else if (fps < frameTimes.Length / 2) guiText.material.color = new Color(1, 0.5f, 0);
+			else if (fps < frameTimes.Length / 1.5f) guiText.material.color = Color.yellow;
 			else guiText.material.color = Color.green;
 		}
 	}

@@ -6,28 +6,29 @@ using UnityEngine;
 /// </summary>
 public struct IntVector2 {
 	#region Public members
-	// Values holder
-	private int[] values;
+	// Values holder; a default-initialised vector has none and reads as (0, 0)
+	private int[] store;
+	private int[] values { get { return store ?? new int[2]; } }
 
 	// Contructor
 	public IntVector2 (int x = 0, int y = 0) {
-		// The values live in a shared array, so copies of this struct made by assignment point at
-		// the same two ints and setting one changes both.
-		values = new int[] {x, y};
+		// Copies of this struct made by assignment share the array, so setters put in a new
+		// array instead of writing into it.
+		store = new int[] {x, y};
 	}
 
 	// Accessors
 	public int this[int key] {
 		get { return values[key]; }
-		set { values[key] = value; }
+		set { store = (int[])values.Clone(); store[key] = value; }
 	}
 	public int x {
 		get { return values[0]; }
-		set { values[0] = value; }
+		set { this[0] = value; }
 	}
 	public int y {
 		get { return values[1]; }
-		set { values[1] = value; }
+		set { this[1] = value; }
 	}
 
 	// Distance / magnitudes
@@ -41,8 +42,7 @@ public struct IntVector2 {
 
 	// Set values
 	public void Set(int x, int y) {
-		values[0] = x;
-		values[1] = y;
+		store = new int[] {x, y};
 	}
 
 	// Static methods

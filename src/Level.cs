@@ -24,7 +24,7 @@ public class Level : IEnumerator, IEnumerable {
 	public LevelObjective[] Objectives { get { return objectives.ToArray(); } }
 
 	// Enumerator
-	public IEnumerator GetEnumerator () { return this; }
+	public IEnumerator GetEnumerator () { Reset(); return this; }
 	#endregion
 
 	#region Private members

@@ -60,7 +60,8 @@ public class SonarWavePulsedTrace : MonoBehaviour, IObjectPoolable, IPoolableObj
 				mr = gameObject.AddComponent<MeshRenderer>();
 			}
 			// Each allocation creates a new material instance so per-wave _Phase values don't
-			// affect other waves.
+			// affect other waves; the previous allocation's instance is destroyed first.
+			Destroy(mr.sharedMaterial);
 			mr.material = this.InstantiateMaterial();
 		}
 	}

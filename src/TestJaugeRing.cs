@@ -13,6 +13,10 @@ public class TestJaugeRing : MonoBehaviour {
 		lineMaterial = new Material(Shader.Find("MiteRa/DirectColor"));
 	}
 
+	void OnDestroy() {
+		Destroy(lineMaterial);
+	}
+
 	void OnRenderObject () {
 		// The pass must be set before immediate drawing so the arc uses this material.
 		lineMaterial.SetPass(0);

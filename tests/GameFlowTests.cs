@@ -116,6 +116,10 @@ public class GameFlowTests : GameTest {
 		GameManager game = Begin("Presplash");
 		Assert.Equal("M1T2", game.GetWorldFirstUnfinishedLevel(1));
 		Assert.False(Object.FindObjectOfType<Presplash>().renderer.enabled);
+		// A level's objectives can be gone through more than once.
+		Level level = new Level(Boomlagoon.JSON.JSONObject.Parse("{\"id\": \"L\", \"main_objective\": \"all_mines\"}"), null);
+		Assert.Single(level);
+		Assert.Single(level);
 
 		Frames(55);
 		Assert.Equal("Presplash", Application.loadedLevelName);

@@ -120,7 +120,7 @@ public class GameplayTests : GameTest {
 		Frames(60);
 		Tap(OnScreen(button.transform));
 		Frames(30);
-		Assert.Equal(1200f, Object.FindObjectOfType<SonarWavePulsedTrace>().GetComponent<MeshFilter>().sharedMesh.vertices[1].magnitude, 1);
+		Assert.All(Object.FindObjectOfType<SonarWavePulsedTrace>().GetComponent<MeshFilter>().sharedMesh.vertices.Skip(1), v => Assert.Equal(1200f, v.magnitude, 1));
 		SonarWaveTrace[] traces = Object.FindObjectsOfType<SonarWaveTrace>();
 		Assert.NotEmpty(traces);
 		Assert.All(traces, trace => Assert.InRange(trace.transform.localScale.x, 225f, 245f));
@@ -133,6 +133,13 @@ public class GameplayTests : GameTest {
 		Assert.Equal(3, game.Waves);
 		Tap(new Vector2(700f, 50f));
 		Assert.Equal(3, game.Waves);
+
+		// Arcs given below the axis as negative degrees are drawn; the fog's texel vectors copy as values and default to (0, 0).
+		ArcPainter.DrawArc(Matrix4x4.identity, 10f, -90, -30, Color.white);
+		IntVector2 texel = new IntVector2(1, 2), copy = texel;
+		copy.Set(5, 5);
+		Assert.Equal(new IntVector2(1, 2), texel);
+		Assert.Equal(IntVector2.zero, new IntVector2());
 	}
 
 	// Job 8 (and job 5's count of objective mines and its gauge): capture near the detector, with and without the defuse button.
@@ -481,6 +488,7 @@ public class GameplayTests : GameTest {
 		sub.transform.position = new Vector3(-300f, 0f, 0f);
 		Frames(2);
 		Vector3 stopped = gate.transform.position;
+		path.SetActive(false);
 		Frames(60);
 		Assert.Equal(stopped, gate.transform.position);
 

@@ -439,13 +439,19 @@ public class InterfaceTests : GameTest {
 		BootLevel();
 		GUIText fps = Object.FindObjectOfType<HUDFPS>().guiText;
 		GUIText stats = Object.FindObjectsOfType<GUIText>().Single(t => t.text.StartsWith("Pool<SonarWave>: 0 / "));
+		// Another one started with no frame rate target set.
+		Application.targetFrameRate = -1;
+		GameObject free = Place("FreeFPS", typeof(GUIText), typeof(HUDFPS));
+		free.SetActive(true);
 		Frames(70);
 		Assert.Equal("60.00 fps", fps.text);
+		Assert.Equal("60.00 fps", free.guiText.text);
 		Assert.Equal(Color.green, fps.material.color);
 		for (int i = 0; i < 70; i++) {
 			EngineHost.Frame(0.1f);
 		}
 		Assert.Equal(Color.red, fps.material.color);
+		Assert.Equal(Color.red, free.guiText.material.color);
 
 		GameObjectPool.GetInstance("SonarWave").Allocate(Vector3.zero, Quaternion.identity);
 		Frames(1);
