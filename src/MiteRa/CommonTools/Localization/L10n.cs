@@ -249,8 +249,7 @@ namespace MiteRa.CommonTools.Localization
         /// </summary>
         private static void UpdateRegisteredGameObjects ()
         {
-            var list = localizableObjects;
-            foreach (L10nGameObject obj in list)
+            foreach (L10nGameObject obj in localizableObjects)
             {
                 if (! obj.HasCustomText)
                 {
