@@ -62,16 +62,14 @@ namespace MiteRa.CommonTools.Pools
 				DontDestroyOnLoad(go);
 				// The deallocation request is subscribed only once, when the instance is created,
 				// so reuse never adds duplicate handlers.
-				Component[] cs = go.GetComponentsInChildren<Component>();
-				foreach (Component c in cs)
+				foreach (Component c in go.GetComponentsInChildren<Component>())
 					if (c is IPoolableObjectComponent)
 						((IPoolableObjectComponent) c).OnRequestDeallocate += this.OnRequestDeallocateHandler;
 				strongAllocation = true;
 				allAllocated.AddLast(go);
 			}
 			// Allocate runs on every hand-out, whether the instance is new or reused.
-			Component[] cs2 = go.GetComponentsInChildren<Component>();
-			foreach (Component c in cs2)
+			foreach (Component c in go.GetComponentsInChildren<Component>())
 				if (c is IObjectPoolable)
 					((IObjectPoolable) c).Allocate();
 			return go;
@@ -92,8 +90,7 @@ namespace MiteRa.CommonTools.Pools
 			if (!available.Contains(go) && allAllocated.Contains(go)) {
 				go.SetActive(false);
 				// includeInactive is true because the object was just deactivated.
-				Component[] cs = go.GetComponentsInChildren<Component>(true);
-				foreach (Component c in cs)
+				foreach (Component c in go.GetComponentsInChildren<Component>(true))
 					if (c is IObjectPoolable)
 						((IObjectPoolable) c).Deallocate();
 				available.AddLast(go);
