@@ -112,13 +112,13 @@ namespace MiteRa.CommonTools.Messaging
 					json.Add("token", Convert.ToBase64String(token));
 					json.Add("language", this.Language);
 
-					byte[] utf8Json = asciiEncoder.GetBytes(json.ToString());
-					cs.Write(utf8Json, 0, utf8Json.Length);
+					byte[] jsonBytes = asciiEncoder.GetBytes(json.ToString());
+					cs.Write(jsonBytes, 0, jsonBytes.Length);
 					// Writes the final padded block. Without it the ciphertext would be truncated.
 					cs.FlushFinalBlock();
 					byte[] encrypted = ms.ToArray();
 					
-					this.StartCoroutine(this.SendToken(encrypted, iv, utf8Json.Length));
+					this.StartCoroutine(this.SendToken(encrypted, iv, jsonBytes.Length));
 				}
 			}
 		}
