@@ -74,8 +74,8 @@ public class SonarEmitter : MonoBehaviour  {
 
 	public static void SendWaveFrom(SonarEmitter emitter, bool drawWave)
     {
-        var inst = GameObjectPool.GetInstance("SonarWave");
-        var wave = inst.Allocate(emitter.transform.position, emitter.transform.rotation);
+        var wavePool = GameObjectPool.GetInstance("SonarWave");
+        var wave = wavePool.Allocate(emitter.transform.position, emitter.transform.rotation);
 
 		SonarWave waveProp = wave.GetComponent<SonarWave>();
 		// Kept at least 1 unit of distance and 0.001 speed so a wave can always grow and
@@ -92,8 +92,8 @@ public class SonarEmitter : MonoBehaviour  {
 
         if (drawWave)
         {
-            var inst2 = GameObjectPool.GetInstance("SonarWavePulsedTrace");
-            var wavePath = inst2.Allocate(emitter.transform.position, emitter.transform.rotation);
+            var tracePool = GameObjectPool.GetInstance("SonarWavePulsedTrace");
+            var wavePath = tracePool.Allocate(emitter.transform.position, emitter.transform.rotation);
 
             SonarWavePulsedTrace wavePulseProp = wavePath.GetComponent<SonarWavePulsedTrace>();
             wavePulseProp.distance = waveProp.MaxDistance;
@@ -113,8 +113,8 @@ public class SonarEmitter : MonoBehaviour  {
         // Echoes never make new echoes, which stops endless back and forth between emitters.
         if (emitter == null || !emitter.respondsToEcho || sourceWave.isEcho) return;
         
-        var inst = GameObjectPool.GetInstance("SonarWave");
-		var wave = inst.Allocate(origin, Quaternion.identity);
+        var wavePool = GameObjectPool.GetInstance("SonarWave");
+		var wave = wavePool.Allocate(origin, Quaternion.identity);
 		// Turned to face the wave that hit it, then rotated so the local right axis points back
 		// toward the source.
 		wave.transform.LookAt(sourceWave.transform.position);

@@ -60,8 +60,8 @@ public class SonarReceiver : BasicActivator  {
 				// A trace is drawn only for echoes from waves the submarine sent.
 				if(wave.OriginalEmitter !=null && wave.OriginalEmitter.GetComponent<SubmarineController>()!=null) 
                 {
-                    var inst = MiteRa.CommonTools.Pools.GameObjectPool.GetInstance("SonarWaveTrace");
-					var waveTraceObject = inst.Allocate(wave.transform.position, Quaternion.identity);
+                    var tracePool = MiteRa.CommonTools.Pools.GameObjectPool.GetInstance("SonarWaveTrace");
+					var waveTraceObject = tracePool.Allocate(wave.transform.position, Quaternion.identity);
 
                     var p = transform.position;
                     p.z = waveTraceObject.transform.position.z;
