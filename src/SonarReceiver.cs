@@ -51,10 +51,10 @@ public class SonarReceiver : BasicActivator  {
         var angle = Vector2.Angle(waveDirection, direction);
 		// Vector2.Angle is unsigned (0 to 180), so the mirror angle is also tested, making the
 		// check symmetric about the right axis.
-		var angle2 = 360 - angle;
+		var mirrorAngle = 360 - angle;
 
         if(angleRange.Valid) {
-			if(angleRange.Contains((int) angle) || angleRange.Contains((int) angle2)) {
+			if(angleRange.Contains((int) angle) || angleRange.Contains((int) mirrorAngle)) {
 				wave.Emitter.RevealImmediately();
                 
 				// A trace is drawn only for echoes from waves the submarine sent.
