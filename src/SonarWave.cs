@@ -76,8 +76,8 @@ public class SonarWave : MonoBehaviour, IObjectPoolable, IPoolableObjectComponen
                     for (int i = range.Start; i <= range.End; i++)
                     {
                         Vector2 direction = Quaternion.AngleAxis(i, Vector3.forward) * Vector3.right;
-                        Vector3 directionR = transform.TransformDirection(direction);
-                        RaycastHit2D info = Physics2D.Raycast(transform.position, directionR, CurrentDistanceFromSource, _collisionLayerMask.value);
+                        Vector3 worldDirection = transform.TransformDirection(direction);
+                        RaycastHit2D info = Physics2D.Raycast(transform.position, worldDirection, CurrentDistanceFromSource, _collisionLayerMask.value);
                         if (info.collider == null)
                         {
                             if (currentNegativeRange == null)
