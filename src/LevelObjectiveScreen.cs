@@ -29,13 +29,13 @@ public class LevelObjectiveScreen : Activable
 		}
 		// While the overlay is up, only buttons on the Dialogs layer take input. The completion
 		// callback, or the early return below, restores all layers.
-		AbstractButton.activeButtonLayers = (LayerMask)(1 << layerIndex);
+		AbstractButton.activeButtonLayers = 1 << layerIndex;
 
 		GameManager g = FindObjectOfType<GameManager>();
 		LevelObjective objective = g.LevelMainObjective;
 		// Levels without a main objective skip the overlay entirely.
 		if (objective == null) {
-			AbstractButton.activeButtonLayers = (LayerMask)unchecked((int)0xffffffff);
+			AbstractButton.activeButtonLayers = -1;
 			Destroy(gameObject);
 			return;
 		}
@@ -48,7 +48,7 @@ public class LevelObjectiveScreen : Activable
 		seq = new Sequence(new SequenceParms().UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete( delegate (TweenEvent data){
 			GoogleAnalytics.SendEvent("ui_event", "objective_screen_hidden");
 
-			AbstractButton.activeButtonLayers = (LayerMask)unchecked((int)0xffffffff);
+			AbstractButton.activeButtonLayers = -1;
 			// unpause the game
 			GameManager.TogglePause(false);
 
