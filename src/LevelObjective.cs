@@ -29,11 +29,9 @@ public abstract class LevelObjective
 		if (v.Type == JSONValueType.String) {
 			type = v.Str;
 		} else {
-			JSONObject vo = v.Obj;
-			type = vo.GetString("type");
+			type = v.Obj.GetString("type");
 		}
-		Type ot = objectiveTypeByName[type];
-		return (LevelObjective)Activator.CreateInstance(ot, v);
+		return (LevelObjective)Activator.CreateInstance(objectiveTypeByName[type], v);
 	}
 
 	public LevelObjective(JSONValue source) {
