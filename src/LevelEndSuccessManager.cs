@@ -79,9 +79,7 @@ public class LevelEndSuccessManager : MonoBehaviour
 		// finished, not when the count-up ends.
 		seq = new Sequence(new SequenceParms().UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete( delegate (TweenEvent p_callbackData){
 			((TextMesh)p_callbackData.parms[0]).text = p_callbackData.parms[1] as string;
-			TextMesh l = (p_callbackData.parms[2] as TextMesh);
-			bool newBS = (bool)p_callbackData.parms[3];
-			if (newBS) {
+			if ((bool)p_callbackData.parms[3]) {
 				bestScoreLabel.text = L10n.GetText("new_best_score", null);
 				bestScoreLabel.color = new Color(1f, 0.75f, 0f);
 			} else {
