@@ -41,18 +41,18 @@ namespace MiteRa.CommonTools.Controllers
 			
 			// Starts at the bottom-left corner (0, 0); lower and left anchors leave components at
 			// zero.
-			Vector2 screenOrangeContainer = new Vector2();
+			Vector2 screenPosition = new Vector2();
 			switch (anchor)
 			{
 				case TextAnchor.MiddleCenter:
 				case TextAnchor.MiddleLeft:
 				case TextAnchor.MiddleRight:
-					screenOrangeContainer.y = cam.pixelHeight / 2f;
+					screenPosition.y = cam.pixelHeight / 2f;
 					break;
 				case TextAnchor.UpperCenter:
 				case TextAnchor.UpperLeft:
 				case TextAnchor.UpperRight:
-					screenOrangeContainer.y = cam.pixelHeight;
+					screenPosition.y = cam.pixelHeight;
 					break;
 			}
 			switch (anchor)
@@ -60,29 +60,29 @@ namespace MiteRa.CommonTools.Controllers
 				case TextAnchor.MiddleCenter:
 				case TextAnchor.LowerCenter:
 				case TextAnchor.UpperCenter:
-					screenOrangeContainer.x = cam.pixelWidth / 2f;
+					screenPosition.x = cam.pixelWidth / 2f;
 					break;
 				case TextAnchor.MiddleRight:
 				case TextAnchor.LowerRight:
 				case TextAnchor.UpperRight:
-					screenOrangeContainer.x = cam.pixelWidth;
+					screenPosition.x = cam.pixelWidth;
 					break;
 			}
 			
 			Vector2 screenCorrector = ScreenTools.PixelsToScreenRatio(offsetFromAnchor, minimumScreenRatio);
 			// The offset is subtracted, so positive values push the element down-left from the
 			// anchor.
-			screenOrangeContainer -= screenCorrector;
+			screenPosition -= screenCorrector;
 			
 			Vector3 screenProjection;
 			if (isGUIElement)
 			{
 				// GUI elements live in viewport space (0 to 1), other objects in world space.
-				screenProjection = cam.ScreenToViewportPoint(screenOrangeContainer);
+				screenProjection = cam.ScreenToViewportPoint(screenPosition);
 			}
 			else
 			{
-				screenProjection = cam.ScreenToWorldPoint(new Vector3(screenOrangeContainer.x, screenOrangeContainer.y, cam.WorldToScreenPoint(transform.position).z));
+				screenProjection = cam.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, cam.WorldToScreenPoint(transform.position).z));
 			}
 			// Keeps the object's depth; only x and y follow the anchor.
 			screenProjection.z = transform.position.z;
