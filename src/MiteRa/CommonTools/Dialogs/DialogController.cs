@@ -155,7 +155,7 @@ namespace MiteRa.CommonTools.Dialogs
 				tp.Prop("color", new Color(1f, 1f, 1f, 0f));
 				tp.OnComplete(delegate(TweenEvent p_callbackData)
 				{
-					this.DisplayNextSentence((bool)((object[])p_callbackData.parms)[0], (bool)((object[])p_callbackData.parms)[1]);
+					this.DisplayNextSentence((bool)p_callbackData.parms[0], (bool)p_callbackData.parms[1]);
 				}, animated, changeCharacter);
 				tp.UpdateType(UpdateType.TimeScaleIndependentUpdate);
 				HOTween.To(this.dialogText, ((changeCharacter) ? 0.5f : 0.25f), tp);
