@@ -29,7 +29,7 @@ namespace MiteRa.CommonTools
         #region fields
 
         private string typeKey;
-        private Dictionary<int, DynamicEnumValue> nameByValue;
+        private Dictionary<int, DynamicEnumValue> entryByValue;
         private int defaultValue = UNDEFINED;
         private bool isLocked;
         private DynamicEnumValue[] lockedValues;
@@ -57,10 +57,10 @@ namespace MiteRa.CommonTools
             DynamicEnum.enumsByTypeKey[typeKey] = this;
 
             this.typeKey = typeKey;
-            this.nameByValue = new Dictionary<int, DynamicEnumValue>();
+            this.entryByValue = new Dictionary<int, DynamicEnumValue>();
             // Every enum starts with the reserved Undefined entry at -1, so Values and the int
             // indexer always include it.
-            this.nameByValue[DynamicEnum.UNDEFINED] = new DynamicEnumValue(typeKey, DynamicEnum.UNDEFINED, DynamicEnum.UNDEFINED_KEY);
+            this.entryByValue[DynamicEnum.UNDEFINED] = new DynamicEnumValue(typeKey, DynamicEnum.UNDEFINED, DynamicEnum.UNDEFINED_KEY);
 
             buildCallback(this);
         }
@@ -79,7 +79,7 @@ namespace MiteRa.CommonTools
         {
             get
             {
-                foreach (var entry in this.nameByValue)
+                foreach (var entry in this.entryByValue)
                 {
                     if (entry.Value.Name == name)
                         return entry.Value;
@@ -95,7 +95,7 @@ namespace MiteRa.CommonTools
             {
                 try
                 {
-                    return this.nameByValue[value];
+                    return this.entryByValue[value];
                 }
                 catch(KeyNotFoundException e)
                 {
@@ -123,7 +123,7 @@ namespace MiteRa.CommonTools
                 }
 
                 DynamicEnumValue[] values = null;
-                Dictionary<int, DynamicEnumValue>.ValueCollection enumValues = this.nameByValue.Values;
+                Dictionary<int, DynamicEnumValue>.ValueCollection enumValues = this.entryByValue.Values;
                 if (this.Locked)
                 {
                     this.lockedValues = new DynamicEnumValue[enumValues.Count];
@@ -165,7 +165,7 @@ namespace MiteRa.CommonTools
             {
                 throw new ArgumentException(string.Format("The name '{0}' (case-sensitive) is reserved.", DynamicEnum.UNDEFINED_KEY));
             }
-            if (this.nameByValue.ContainsKey(value))
+            if (this.entryByValue.ContainsKey(value))
             {
                 throw new ArgumentException("The specified value is already registered for this enum.");
             }
@@ -175,7 +175,7 @@ namespace MiteRa.CommonTools
                 this.defaultValue = value;
             }
 
-            this.nameByValue.Add(value, new DynamicEnumValue(this.typeKey, value, name));
+            this.entryByValue.Add(value, new DynamicEnumValue(this.typeKey, value, name));
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace MiteRa.CommonTools
         public void RegisterValue(string name, bool isDefault = true)
         {
             var highestValue = -1;
-            foreach(var kv in this.nameByValue)
+            foreach(var kv in this.entryByValue)
             {
                 if (kv.Key > highestValue)
                 {
@@ -203,10 +203,10 @@ namespace MiteRa.CommonTools
             // Count is never zero here because Undefined is always present, and the first key in
             // enumeration order becomes the default, which is Undefined when no value was marked
             // default.
-            if (this.defaultValue < 0 && this.nameByValue.Count > 0)
+            if (this.defaultValue < 0 && this.entryByValue.Count > 0)
             {
-                int[] values = new int[this.nameByValue.Count];
-                this.nameByValue.Keys.CopyTo(values, 0);
+                int[] values = new int[this.entryByValue.Count];
+                this.entryByValue.Keys.CopyTo(values, 0);
                 this.defaultValue = values[0];
             }
         }
@@ -218,7 +218,7 @@ namespace MiteRa.CommonTools
         public DynamicEnumValue[] GetDefinedValues(params DynamicEnumValue[] exclude)
         {
             var values = new List<DynamicEnumValue>();
-            foreach (var e in this.nameByValue)
+            foreach (var e in this.entryByValue)
             {
                 if (e.Key != DynamicEnum.UNDEFINED && Array.IndexOf(exclude, e.Value) < 0)
                 {
