@@ -13,7 +13,7 @@ namespace MiteRa.CommonTools
 		/// Matches the innermost-first pair of font, strong or em tags; group 2 holds the
 		/// attributes and group 3 the inner text.
 		/// </summary>
-		private static Regex regex = new Regex(@"<(font|strong|em)(\s[^>]+)?>(.*?)</\1>", RegexOptions.IgnoreCase);
+		private static Regex htmlTagRegex = new Regex(@"<(font|strong|em)(\s[^>]+)?>(.*?)</\1>", RegexOptions.IgnoreCase);
 		private static Regex colorRegex = new Regex(@"color=""([^""]+)""", RegexOptions.IgnoreCase);
 		private static Regex sizeRegex = new Regex(@"size=""([^""]+)""", RegexOptions.IgnoreCase);
 
@@ -24,7 +24,7 @@ namespace MiteRa.CommonTools
         /// <returns>Converted text</returns>
         public static string ConvertHTMLToUnityFormat(string text)
         {
-            Match match = regex.Match(text);
+            Match match = htmlTagRegex.Match(text);
             // The search restarts from the start after each replacement so nested tags are
             // converted one layer at a time; every pass removes a matched pair, so the loop ends.
             while (match.Success)
@@ -74,7 +74,7 @@ namespace MiteRa.CommonTools
                     }
                 }
                 text = text.Substring(0, match.Index) + value + text.Substring(match.Index + match.Length);
-                match = regex.Match(text);
+                match = htmlTagRegex.Match(text);
             }
 
             return text;
