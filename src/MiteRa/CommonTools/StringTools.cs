@@ -61,10 +61,10 @@ namespace MiteRa.CommonTools
                                 tagEnd = "</color>" + tagEnd;
                             }
 
-                            colorMatch = sizeRegex.Match(match.Groups[2].Value);
-                            if (colorMatch.Success)
+                            Match sizeMatch = sizeRegex.Match(match.Groups[2].Value);
+                            if (sizeMatch.Success)
                             {
-                                tagStart += String.Format("<size=\"{0}\">", colorMatch.Groups[1].Captures[0].Value);
+                                tagStart += String.Format("<size=\"{0}\">", sizeMatch.Groups[1].Captures[0].Value);
                                 tagEnd = "</size>" + tagEnd;
                             }
 
