@@ -1064,7 +1064,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	
-	private void CleaunpKeyboardNavMaps() {
+	private void CleanupKeyboardNavMaps() {
 	}
 
 	private void OnLevelWasLoaded(int level) {
@@ -1079,7 +1079,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 
-		CleaunpKeyboardNavMaps();
+		CleanupKeyboardNavMaps();
 		
 		if (Application.loadedLevelName != currentSceneName) {
 			if (currentSceneName != null) {
