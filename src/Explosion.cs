@@ -42,14 +42,14 @@ public class Explosion : MonoBehaviour, IObjectPoolable
 			// Setting true pushes the submarine immediately, and again on every assignment of
 			// true.
 			if (this._sourceIsMine) {
-				SubmarineController enemy = GameObject.FindObjectOfType<SubmarineController>();
-				if (enemy != null) {
-					Vector3 distance = (enemy.transform.position - transform.position);
+				SubmarineController submarine = GameObject.FindObjectOfType<SubmarineController>();
+				if (submarine != null) {
+					Vector3 distance = (submarine.transform.position - transform.position);
 					Vector2 direction = distance.normalized;
 					// The push scales with conservation. For example, 0.5 gives 225.
 					float multiplier = 450f * conservation;
 
-					enemy.rigidbody2D.AddForce(direction * multiplier);
+					submarine.rigidbody2D.AddForce(direction * multiplier);
 				}
 			}
 		}
