@@ -16,7 +16,7 @@ public class FollowPath : Activable
     public bool rotateWithPath = false;
     public List<WayPoint> waypoints;
 
-    private Vector3 currentTargetPosition;
+    private Vector3 legStartPosition;
     private int nextTarget;
     private Tweener tweener = null;
     private bool tweenerWasPaused = false;
@@ -60,7 +60,7 @@ public class FollowPath : Activable
         }
         // The leg starts from the current position, so the Lerp begins wherever the object
         // actually is.
-        currentTargetPosition = transform.position;
+        legStartPosition = transform.position;
         WayPoint newTarget = waypoints[nextTarget];
         float dist = Vector3.Distance(transform.position, newTarget.transform.position);
         float time = dist / speed;
@@ -82,7 +82,7 @@ public class FollowPath : Activable
     void OnUpdate()
     {
         Vector3 newPosition = Vector3.Lerp(
-            currentTargetPosition,
+            legStartPosition,
             waypoints[nextTarget].transform.position,
             Phase);
         transform.position = newPosition;
