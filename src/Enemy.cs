@@ -106,11 +106,11 @@ public class Enemy : MonoBehaviour
 
 	Vector3 ScreenToWorldPoint(Vector2 position)
 	{
-		Vector3 wordPos = Camera.main.ScreenToWorldPoint (position);
+		Vector3 worldPos = Camera.main.ScreenToWorldPoint (position);
 		// Matching z keeps direction vectors in the enemy's plane.
-		wordPos.z = this.transform.position.z;
+		worldPos.z = this.transform.position.z;
 
-		return wordPos;
+		return worldPos;
 	}
 
     void LookAt(Vector3 worldPos, float xAngle = -90, float yAngle = 180, float zAngle = 0)
