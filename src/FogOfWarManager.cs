@@ -206,8 +206,8 @@ public class FogOfWarManager : MonoBehaviour
     {
         int d = radius;
         int dSq = d * d;
+        int y = 0;
         int ySq = 0;
-        int xSq = 0;
 
         int p = 1 - (radius << 1);
         int dx = 0;
@@ -221,7 +221,7 @@ public class FogOfWarManager : MonoBehaviour
         // smaller than 2 texels in radius, where radius / 2 is 0, reveals nothing.
         float blur = 1;
 
-        while (d >= ySq)
+        while (d >= y)
         {
             for (int curXNeg = -d; curXNeg <= 0; ++curXNeg)
             {
@@ -229,7 +229,7 @@ public class FogOfWarManager : MonoBehaviour
                 {
                     // The distance is truncated to an int. With radius 10 and be 5, distance 7
                     // gives blur 1 - 3/5 = 0.4, and any distance under 5 gives 0.
-                    int distance = (int)Mathf.Sqrt(curXNeg * curXNeg + xSq);
+                    int distance = (int)Mathf.Sqrt(curXNeg * curXNeg + ySq);
                     if (distance < radius - be)
                     {
                         blur = 0.0f;
@@ -242,13 +242,13 @@ public class FogOfWarManager : MonoBehaviour
                 if (!Mathf.Approximately(blur, 1.0f))
                 {
                     curX = centerX + curXNeg;
-                    curY = centerY + ySq;
-                    nextY = centerY - ySq;
+                    curY = centerY + y;
+                    nextY = centerY - y;
                     if (curX >= 0 && curX < _tex.width)
                     {
                         SetPixelInTexture(_tex, colors, curX, curY, blur);
                         // The centre row has no mirror row, so it is written once.
-                        if (ySq != 0)
+                        if (y != 0)
                         {
                             SetPixelInTexture(_tex, colors, curX, nextY, blur);
                         }
@@ -259,7 +259,7 @@ public class FogOfWarManager : MonoBehaviour
                         if (curX >= 0 && curX < _tex.width)
                         {
                             SetPixelInTexture(_tex, colors, curX, curY, blur);
-                            if (ySq != 0)
+                            if (y != 0)
                             {
                                 SetPixelInTexture(_tex, colors, curX, nextY, blur);
                             }
@@ -274,7 +274,7 @@ public class FogOfWarManager : MonoBehaviour
             // the rows at centre ± d.
             if ((dx << 1) + p > 0)
             {
-                for (int curYNeg = -ySq; curYNeg <= 0; ++curYNeg)
+                for (int curYNeg = -y; curYNeg <= 0; ++curYNeg)
                 {
                     if (be > 0)
                     {
@@ -314,8 +314,8 @@ public class FogOfWarManager : MonoBehaviour
                 dx += p;
                 p += 2;
             }
-            ySq++;
-            xSq = ySq * ySq;
+            y++;
+            ySq = y * y;
         }
         // The pixels are uploaded once per circle, not per texel.
         _tex.SetPixels(colors);
