@@ -179,11 +179,11 @@ public class FogOfWarManager : MonoBehaviour
             Mathf.Max(transform.localScale.x, transform.localScale.y) * fowTexture.width);
         // Uses the same mapping as FixUVs, so the centre lands on the texel the mesh displays at
         // that point.
-        Vector3 worldPos = transform.InverseTransformPoint(worldPosition);
-        worldPos -= meshMin;
-        worldPos.x *= uvRatioW;
-        worldPos.y *= uvRatioH;
-        IntVector2 t = UVToTexel(worldPos);
+        Vector3 uv = transform.InverseTransformPoint(worldPosition);
+        uv -= meshMin;
+        uv.x *= uvRatioW;
+        uv.y *= uvRatioH;
+        IntVector2 t = UVToTexel(uv);
         FillCircle(fowTexture, t.x, t.y, radius, radius / 2);
     }
 
