@@ -1272,25 +1272,25 @@ public class GameManager : MonoBehaviour {
 		if (Debug.isDebugBuild && debugText != null && debugText.enabled) {
 			int allocated, available, total;
 			
-			GameObjectPool sonarWavePool = GameObjectPool.GetInstance("SonarWave");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			GameObjectPool pool = GameObjectPool.GetInstance("SonarWave");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			
 			string str = string.Format("Pool<SonarWave>: {0} / {1} / {2}",
 				allocated, available, total);
 			
-			sonarWavePool = GameObjectPool.GetInstance("SonarWaveTrace");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("SonarWaveTrace");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<SonarWaveTrace>: {0} / {1} / {2}",
 				allocated, available, total);
 
-			sonarWavePool = GameObjectPool.GetInstance("SonarWavePulsedTrace");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("SonarWavePulsedTrace");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<SonarWavePulsedTrace>: {0} / {1} / {2}",
 				allocated, available, total);
 			
@@ -1302,17 +1302,17 @@ public class GameManager : MonoBehaviour {
 				allocated, available, total);
 			
 
-			sonarWavePool = GameObjectPool.GetInstance("MineCounter");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("MineCounter");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<MineCounter>: {0} / {1} / {2}",
 				allocated, available, total);
 
-			sonarWavePool = GameObjectPool.GetInstance("MineRing");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("MineRing");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<MineRing>: {0} / {1} / {2}",
 				allocated, available, total);
 
