@@ -270,7 +270,7 @@ public class GameManager : MonoBehaviour {
 				Camera.main.orthographicSize * 2f * Camera.main.aspect,
 				Camera.main.orthographicSize * 2f);
 			
-			ScreenResolutionAdapter containerScale = obj.AddComponent<ScreenResolutionAdapter>();
+			obj.AddComponent<ScreenResolutionAdapter>();
 			
 			DontDestroyOnLoad(obj);
 			
@@ -361,7 +361,7 @@ public class GameManager : MonoBehaviour {
 			aa.offsetFromAnchor = new Vector2(0f, 100f);
 			aa.is2D = false;
 			
-			ScreenResolutionAdapter adapter = obj.AddComponent<ScreenResolutionAdapter>();
+			obj.AddComponent<ScreenResolutionAdapter>();
 			
 			DontDestroyOnLoad(obj);
 		} else {
@@ -502,7 +502,7 @@ public class GameManager : MonoBehaviour {
 			AutoAnchor aa = obj.AddComponent<AutoAnchor>();
 			aa.anchor = TextAnchor.LowerCenter;
 			aa.offsetFromAnchor = new Vector2(0f, - 10);
-			HUDFPS fps = obj.AddComponent<HUDFPS>();
+			obj.AddComponent<HUDFPS>();
 			DontDestroyOnLoad(obj);
 			
 			Vector3 pos = currentCam.ScreenToViewportPoint(
