@@ -49,13 +49,13 @@ public class ArcPainter {
 		endAngle = Mathf.Max (startAngle, endAngle);
 		startAngle = sA;
 
-		Vector2 newPos = circleVertices[((startAngle) < 0) ? ((startAngle) + 360) : ((startAngle))];
+		Vector2 newPos = circleVertices[(startAngle < 0) ? (startAngle + 360) : startAngle];
 		GL.Vertex3(newPos.x * radius, newPos.y * radius, 0);
 
 		// GL.LINES takes vertex pairs, so each inner point is sent twice to end one segment and
 		// start the next.
 		for (int i = startAngle + 1 ; i < endAngle ; i++) {
-			newPos = circleVertices[((i) < 0) ? ((i) + 360) : ((i))];
+			newPos = circleVertices[(i < 0) ? (i + 360) : i];
 			float x = newPos.x * radius;
 			float y = newPos.y * radius;
 			GL.Vertex3(x, y, 0);
