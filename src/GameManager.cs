@@ -270,7 +270,7 @@ public class GameManager : MonoBehaviour {
 				Camera.main.orthographicSize * 2f * Camera.main.aspect,
 				Camera.main.orthographicSize * 2f);
 			
-			ScreenResolutionAdapter containerScale = obj.AddComponent<ScreenResolutionAdapter>();
+			obj.AddComponent<ScreenResolutionAdapter>();
 			
 			DontDestroyOnLoad(obj);
 			
@@ -361,7 +361,7 @@ public class GameManager : MonoBehaviour {
 			aa.offsetFromAnchor = new Vector2(0f, 100f);
 			aa.is2D = false;
 			
-			ScreenResolutionAdapter adapter = obj.AddComponent<ScreenResolutionAdapter>();
+			obj.AddComponent<ScreenResolutionAdapter>();
 			
 			DontDestroyOnLoad(obj);
 		} else {
@@ -502,7 +502,7 @@ public class GameManager : MonoBehaviour {
 			AutoAnchor aa = obj.AddComponent<AutoAnchor>();
 			aa.anchor = TextAnchor.LowerCenter;
 			aa.offsetFromAnchor = new Vector2(0f, - 10);
-			HUDFPS fps = obj.AddComponent<HUDFPS>();
+			obj.AddComponent<HUDFPS>();
 			DontDestroyOnLoad(obj);
 			
 			Vector3 pos = currentCam.ScreenToViewportPoint(
@@ -1064,7 +1064,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	
-	private void CleaunpKeyboardNavMaps() {
+	private void CleanupKeyboardNavMaps() {
 	}
 
 	private void OnLevelWasLoaded(int level) {
@@ -1079,7 +1079,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 
-		CleaunpKeyboardNavMaps();
+		CleanupKeyboardNavMaps();
 		
 		if (Application.loadedLevelName != currentSceneName) {
 			if (currentSceneName != null) {
@@ -1272,25 +1272,25 @@ public class GameManager : MonoBehaviour {
 		if (Debug.isDebugBuild && debugText != null && debugText.enabled) {
 			int allocated, available, total;
 			
-			GameObjectPool sonarWavePool = GameObjectPool.GetInstance("SonarWave");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			GameObjectPool pool = GameObjectPool.GetInstance("SonarWave");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			
 			string str = string.Format("Pool<SonarWave>: {0} / {1} / {2}",
 				allocated, available, total);
 			
-			sonarWavePool = GameObjectPool.GetInstance("SonarWaveTrace");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("SonarWaveTrace");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<SonarWaveTrace>: {0} / {1} / {2}",
 				allocated, available, total);
 
-			sonarWavePool = GameObjectPool.GetInstance("SonarWavePulsedTrace");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("SonarWavePulsedTrace");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<SonarWavePulsedTrace>: {0} / {1} / {2}",
 				allocated, available, total);
 			
@@ -1302,17 +1302,17 @@ public class GameManager : MonoBehaviour {
 				allocated, available, total);
 			
 
-			sonarWavePool = GameObjectPool.GetInstance("MineCounter");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("MineCounter");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<MineCounter>: {0} / {1} / {2}",
 				allocated, available, total);
 
-			sonarWavePool = GameObjectPool.GetInstance("MineRing");
-			allocated = sonarWavePool.Allocated;
-			available = sonarWavePool.Available;
-			total = sonarWavePool.TotalAllocated;
+			pool = GameObjectPool.GetInstance("MineRing");
+			allocated = pool.Allocated;
+			available = pool.Available;
+			total = pool.TotalAllocated;
 			str += string.Format("\nPool<MineRing>: {0} / {1} / {2}",
 				allocated, available, total);
 
